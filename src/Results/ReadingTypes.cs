@@ -1,0 +1,4 @@
+namespace GARDETRA.MicrotoxOmni.Core.Results
+{
+    public enum ReadingTypes { Control = 1, SolventControl, Sample, ReferenceToxicant };
+}
