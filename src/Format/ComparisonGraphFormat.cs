@@ -51,7 +51,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
         protected override String GetXAxisLabel()
         {
-            return Resources.LoadString("GraphFormat.Sample");
+            return Resources.OmniResources.LoadString("GraphFormat.Sample");
         }
     }
 }

@@ -5,7 +5,6 @@ using C1.Win.C1Chart;
 
 using GARDETRA.MicrotoxOmni.Core.Resources;
 using GARDETRA.MicrotoxOmni.Core.Results;
-using GARDETRA.MicrotoxOmni.Core.Results.Dal;
 
 namespace GARDETRA.MicrotoxOmni.Core.Format
 {

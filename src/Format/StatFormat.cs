@@ -130,7 +130,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             }
 
             // recommendations code
-            if (m_regression.RecommendationCode != GARDETRA.MicrotoxOmni.Core.Calculations.RegressionException.Code.NoException)
+            if (m_regression.RecommendationCode != GARDETRA.MicrotoxOmni.Core.Calculations.Regression.Recommendation.None)
             {
                 // The resource key is built from the enum member name, so renaming a code member
                 // needs a matching "StatFormat." resource entry.

@@ -3,7 +3,6 @@ using GARDETRA.MicrotoxOmni.Core.Calculations;
 using GARDETRA.MicrotoxOmni.Core.Protocol;
 using GARDETRA.MicrotoxOmni.Core.Resources;
 using GARDETRA.MicrotoxOmni.Core.Results;
-using GARDETRA.MicrotoxOmni.Core.Statistic;
 
 namespace GARDETRA.MicrotoxOmni.Core.Format
 {

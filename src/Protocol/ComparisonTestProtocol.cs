@@ -1,6 +1,5 @@
 using System;
 using GARDETRA.MicrotoxOmni.Core.Calculations;
-using GARDETRA.MicrotoxOmni.Core.Settings;
 using GARDETRA.MicrotoxOmni.Core.Trending;
 
 namespace GARDETRA.MicrotoxOmni.Core.Protocol

@@ -1,5 +1,4 @@
 using GARDETRA.MicrotoxOmni.Core.Calculations;
-using GARDETRA.MicrotoxOmni.Core.Settings;
 using GARDETRA.MicrotoxOmni.Core.Trending;
 
 namespace GARDETRA.MicrotoxOmni.Core.Protocol

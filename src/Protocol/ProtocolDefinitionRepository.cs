@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using GARDETRA.MicrotoxOmni.Core.Database;
-using GARDETRA.MicrotoxOmni.Core.Options;
 
 namespace GARDETRA.MicrotoxOmni.Core.Protocol
 {

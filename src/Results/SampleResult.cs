@@ -93,7 +93,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Results
 			{
 				// Any query failure becomes a fatal SampleResultException, so callers see one
 				// error type.
-				throw new SampleResultException(SampleResultException.Code.DatabaseQueryFailure, MicrotoxOmniException.Severity.Fatal);
+				throw new SampleResultException(SampleResultException.Code.DatabaseQueryFailure, Common.MicrotoxOmniException.Severity.Fatal);
 			}
 			// Set before filling, because AddReading goes through the Time*Controls and
 			// Time*Samples getters, which would otherwise call LoadReadings again.

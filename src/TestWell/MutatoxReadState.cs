@@ -1,5 +1,6 @@
 using System;
 using GARDETRA.MicrotoxOmni.Core.Calculations;
+using GARDETRA.MicrotoxOmni.Core.Protocol;
 using GARDETRA.MicrotoxOmni.Core.Results;
 
 namespace GARDETRA.MicrotoxOmni.Core.TestWell

@@ -92,7 +92,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
             // get slot at row, col
             IncubatorSlot slot = m_fsm.GetIncubatorMap().GetSlot(row, col);
             // Clicks on empty positions are ignored, so only real slots are shown.
-            if (slot.Type == IncubatorSlot.SlotType.None)
+            if (slot.Type == IncubatorSlot.SlotType.Empty)
                 return;  // don't throw on empty slot
 
             m_fsm.DisplaySlotData(slot);

@@ -1,7 +1,7 @@
 using System;
 using GARDETRA.MicrotoxOmni.Core.Results;
 using GARDETRA.MicrotoxOmni.Core.Calculations;
-using GARDETRA.MicrotoxOmni.Core.Calculations.Reduction;
+using static GARDETRA.MicrotoxOmni.Core.Calculations.Reduction;
 
 namespace GARDETRA.MicrotoxOmni.Core.Trending
 {

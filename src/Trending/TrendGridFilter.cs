@@ -1,6 +1,6 @@
 using System;
 using GARDETRA.MicrotoxOmni.Core.Calculations;
-using GARDETRA.MicrotoxOmni.Core.Calculations.Reduction;
+using static GARDETRA.MicrotoxOmni.Core.Calculations.Reduction;
 using GARDETRA.MicrotoxOmni.Core.Results;
 
 namespace GARDETRA.MicrotoxOmni.Core.Trending
