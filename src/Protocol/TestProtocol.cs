@@ -111,7 +111,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 		{
 			if (m_testTime1 <= 0 || m_testTime2 < 0 || m_testTime3 < 0 ||
 				(m_testTime2 > 0 && m_testTime2 <= m_testTime1) ||
-				(m_testTime3 > 0 && m_testTime3 <= m_testTime2))
+				(m_testTime3 > 0 && (m_testTime2 <= 0 || m_testTime3 <= m_testTime2)))
 			{
 				throw new TestProtocolException(TestProtocolException.Code.TestTimesInvalid);
 			}
