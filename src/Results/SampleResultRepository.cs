@@ -581,10 +581,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Results
             if(protocol is Protocol.MutatoxTestProtocol)
             {
                 Protocol.MutatoxTestProtocol mutatox = (Protocol.MutatoxTestProtocol)protocol;
-                // This passes the identity produced by the parameters insert rather than
-                // result.ResultID, so the Mutatox row is keyed by whatever LastIdentity returns
-                // after that insert.
-                int resultID = db.LastIdentity;
+                int resultID = result.ResultID;
                 StoreMutatoxTestProtocolParameters(resultID, result.InstrumentID, mutatox);
             }
         }
