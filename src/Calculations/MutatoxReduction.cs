@@ -163,9 +163,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 					point.Time0Edited		= false;
 					point.TimeTReading		= controlReadings[ix].LightReading;
 					point.TimeTEdited		= controlReadings[ix].Edited;
-					// This uses the absolute reading index into ConcentrationSeries, so that
-					// series must be at least as long as controlReadings.
-					point.Concentration		= m_mutatoxProtocol.ConcentrationSeries[ix];
+					point.Concentration		= m_mutatoxProtocol.SolventControlSeries[ix - sampleStartIndex];
 
 					point.PercentEffect		= Double.NaN;
 					point.Gamma				= Double.NaN;
@@ -251,6 +249,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 						m_numPositive++;
 					}
 				}
+				else if (hasSolventControls && point.DataIndex > startSampleIndex)
+					solventIndex ++;
 			}
 			// At least two positive points are required to flag the sample as genotoxic.
 			m_positiveGenotoxic = (m_numPositive > 1);

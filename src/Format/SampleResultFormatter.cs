@@ -185,14 +185,14 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				percentEffectGraphData = new ComparisonGraphData ();
 				gammaGraphData = new GammaGraphData ();
 			}
-			else if ( m_result.Protocol is ScreeningTestProtocol )
+			else if ( m_result.Protocol is WMPTestProtocol )
 			{
-				percentEffectGraphData = new ScreeningGraphData ();
+				percentEffectGraphData = new WMPGraphData ();
 				gammaGraphData = new GammaGraphData ();
 			}
-			else if (m_result.Protocol is WMPTestProtocol)
+			else if (m_result.Protocol is ScreeningTestProtocol)
 			{
-                percentEffectGraphData = new WMPGraphData();
+                percentEffectGraphData = new ScreeningGraphData();
                 gammaGraphData = new GammaGraphData();
 			}
 			else if ( m_result.Protocol is MutatoxTestProtocol )
