@@ -307,8 +307,8 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 		{	// update the slot's light reading value
 			slot.LightReading = lightReading;
 			
-			// reset the reading value
-			Reading r = readings[slot.DataIndex-1];
+			// reset the reading value; solvent controls are stored after the contact controls
+			Reading r = readings[slot.DataIndex-1 + (slot.Type == IncubatorSlot.SlotType.SolventControl ? m_fsm.Protocol.Controls * m_fsm.Protocol.ControlReps : 0)];
 			if(r != null)
 			{	// currently, reading value = light reading value - sample color correction
 				r.LightReading = lightReading;

@@ -51,8 +51,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
                 try
                 {
                     trendPoint = new TrendDataPoint(period, m_sampleResults[ndx]);
-                    trendPoint.Calculate(m_monitorEcxx);
                     trendPoint.MonitorField = monitorField;
+                    trendPoint.Calculate(m_monitorEcxx);
                 }
                 catch (ReductionException exc)
                 {
