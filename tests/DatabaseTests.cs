@@ -72,7 +72,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			p.TestDescription = "genotoxicity"; p.Toxicant = "x"; p.TestTime1 = 16; p.TestTime2 = 24;
 			p.Controls = 1; p.ControlReps = 2; p.Samples = 1; p.Replicates = 2; p.Dilutions = 4;
 			p.InitialConcentration = 50; p.DilutionFactor = 2;
-			p.SolventControls = 1; p.SolventControlReplicates = 2; p.SolventControlDilutions = 3;
+			p.SolventControls = 1; p.SolventControlReplicates = 1; p.SolventControlDilutions = 5;
 			p.SolventControlInitialConcentration = 10.5; p.SolventControlUnits = "ml";
 			p.SolventControlDilutionFactor = 3; p.ReferenceToxicants = 1; p.ReferenceToxicantReplicates = 2;
 			p.ReferenceToxicantDilutions = 3; p.ReferenceToxicantInitialConcentration = 0.25;

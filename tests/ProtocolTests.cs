@@ -180,6 +180,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			m = MakeMutatox();
 			m.Samples = 2;
 			AssertRule(TestProtocolException.Code.MaxSampleRepLengthExceeded, m);
+			m = MakeMutatox();
+			m.SolventControlDilutions = 4;
+			AssertRule(TestProtocolException.Code.MaxSampleRepLengthExceeded, m);
 		}
 
 		[Fact]

@@ -30,8 +30,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 		/// <summary>
 		/// Base checks first. The run needs a sample or a reference toxicant, a positive dilution
 		/// factor for each series it uses, and every well in the incubator: the controls, the
-		/// solvent-control places (kept even when there are none), the reference toxicants and
-		/// the samples. The three series are built only after every check has passed.
+		/// solvent-control places (kept even when there are none, and filled by the solvent
+		/// series when there are), the reference toxicants and the samples. The three series are
+		/// built only after every check has passed.
 		/// </summary>
 		public override void Validate()
 		{
@@ -57,7 +58,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 			{
 				wells += m_referenceToxicantDilutions * m_referenceToxicantReplicates;
 			}
-			if (wells > IncubatorMap.MaxRows * IncubatorMap.MaxCols)
+			if (wells > IncubatorMap.MaxRows * IncubatorMap.MaxCols ||
+				(hasSolventControls && m_solventControlDilutions * m_solventControlReplicates != SolventControlDilutionsMax))
 			{
 				throw new TestProtocolException(TestProtocolException.Code.MaxSampleRepLengthExceeded);
 			}
