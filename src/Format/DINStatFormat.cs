@@ -69,12 +69,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			{
 				stats += regression.GL + "\r\n\r\n";
 			}
-			stats += this.GetGOutput(controlPoints, numReplicates, 
+			stats += this.GetGOutput(controlPoints, 0, numReplicates, 
 				reduction.G1CorrectionFactor, "StatFormat.ControlG1") + "\r\n\r\n";
 			// A protocol with one control stops after the G1 block, so the text ends with a blank
 			// line.
 			if (m_result.Protocol.Controls <= SingleControl) return stats;
-			stats += this.GetGOutput(controlPoints, numReplicates,
+			stats += this.GetGOutput(controlPoints, numReplicates, numReplicates,
 				reduction.G2CorrectionFactor, "StatFormat.ControlG2") + CRLF;
 
 			return stats;
@@ -97,14 +97,14 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			return stats;
 		}
 
-		protected virtual string GetGOutput(DataPointCollection controls, int replicates, double gCorrectionFactor,
+		protected virtual string GetGOutput(DataPointCollection controls, int startIndex, int replicates, double gCorrectionFactor,
 			string gResId)
 		{
-			// A heading of the G label, DinI, test time, "/" and I0, then one line per control,
-			// then FK = factor to 4 decimal places.
+			// A heading of the G label, DinI, test time, "/" and I0, then one line per control of
+			// the group starting at startIndex, then FK = factor to 4 decimal places.
 			string output = OmniResources.LoadString(gResId) + OmniResources.LoadString("GridFormat.DinI")
 				+ this.m_testTime + "/" + OmniResources.LoadString("GridFormat.I0") + ": \r\n"
-				+ GetControlStats(controls, 0, replicates)
+				+ GetControlStats(controls, startIndex, startIndex + replicates)
 				+ OmniResources.LoadString("StatFormat.FK") + Equal
                 + FormatUtility.FormatDecimalPlaces(gCorrectionFactor, NumDecPlaces);
 			return output;
