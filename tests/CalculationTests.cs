@@ -303,12 +303,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.Contains("80/100 = 0.8000\r\n82/100 = 0.8200\r\n", stats);
 			Assert.Contains(" = 0.8100", stats);
 
-			// The DIN grid names its columns by looked-up header plus test time: without the
-			// string table they are all "30" and the table cannot be built.
-			if (String.IsNullOrEmpty(OmniResources.LoadString("GridFormat.DinI")))
-			{
-				return;
-			}
 			GridFormat grid = f.GridFormats[0];
 			Assert.Equal(16, grid.GetDataTable().Rows.Count);
 			Assert.Equal("6.25", Cell(grid, 0, 0));
