@@ -16,7 +16,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 	/// rules those rest on. The calculation settings are pinned to their defaults for each test
 	/// and put back afterwards.
 	/// </summary>
-	[Collection("Settings")]
 	public class CalculationTests : IDisposable
 	{
 		readonly UserCalculationSettings m_calc = MicrotoxOmniSettings.Instance().Calculations;

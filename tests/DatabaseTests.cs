@@ -20,7 +20,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 	/// database, the logged-in user and the repositories are process-wide, so these tests share
 	/// one collection.
 	/// </summary>
-	[Collection("Database")]
 	public class DatabaseTests : IDisposable
 	{
 		const string Master = "_MASTER";

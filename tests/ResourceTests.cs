@@ -11,16 +11,6 @@ using Xunit;
 
 namespace GARDETRA.MicrotoxOmni.Core.Tests
 {
-	/// <summary>
-	/// The settings are one object for the whole process: a test that changes them joins this
-	/// collection, which runs alone.
-	/// </summary>
-	[CollectionDefinition("Settings", DisableParallelization = true)]
-	public class SettingsCollection
-	{
-	}
-
-	[Collection("Settings")]
 	public class SettingsTests
 	{
 		[Fact]

@@ -17,7 +17,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 	/// Jobs 30 and 31: the trend chart with its control limits and SPC flags, the trend grid
 	/// points, and the SPC rules they rest on.
 	/// </summary>
-	[Collection("Settings")]
 	public class TrendTests
 	{
 		/// <summary>

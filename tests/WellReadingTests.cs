@@ -12,7 +12,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 	/// <summary>
 	/// Job 36: the program's test screen drives the well-reading states through a run.
 	/// </summary>
-	[Collection("Settings")]
 	public class WellReadingTests
 	{
 		/// <summary>
