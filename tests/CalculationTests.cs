@@ -48,17 +48,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		#region Builders
 
 		/// <summary>
-		/// Stores readings as the well reading does: in read order, DataIndex counting from 1.
-		/// </summary>
-		static void Read(SampleResult result, int time, ReadingTypes type, params double[] light)
-		{
-			for (int i = 0; i < light.Length; i++)
-			{
-				result.AddReading(new Reading(time, type, i + 1, light[i], 0, 0));
-			}
-		}
-
-		/// <summary>
 		/// A validated one-time Basic protocol of four dilutions: 0.1, 1, 10 and 100 %.
 		/// </summary>
 		static BasicTestProtocol Basic(int controls)
@@ -80,18 +69,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		{
 			SampleResult r = new SampleResult();
 			r.Protocol = p;
-			Read(r, 0, ReadingTypes.Control, c0);
-			Read(r, 0, ReadingTypes.Sample, s0);
-			Read(r, 5, ReadingTypes.Control, ct);
-			Read(r, 5, ReadingTypes.Sample, st);
-			return Format(r);
-		}
-
-		static SampleResultFormatter Format(SampleResult r)
-		{
-			SampleResultFormatter f = new SampleResultFormatter(r);
-			f.CreateFormatObjects();
-			return f;
+			FormatTests.Read(r, 0, ReadingTypes.Control, c0);
+			FormatTests.Read(r, 0, ReadingTypes.Sample, s0);
+			FormatTests.Read(r, 5, ReadingTypes.Control, ct);
+			FormatTests.Read(r, 5, ReadingTypes.Sample, st);
+			return FormatTests.Format(r);
 		}
 
 		static string Cell(GridFormat grid, int row, int col)
@@ -198,11 +180,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			p.Validate();
 			SampleResult r = new SampleResult();
 			r.Protocol = p;
-			Read(r, 5, ReadingTypes.Control, 110, 130);
-			Read(r, 5, ReadingTypes.Sample, 80, 60, 40, 24);
-			Read(r, 15, ReadingTypes.Control, 90, 90);
-			Read(r, 15, ReadingTypes.Sample, 45, 30, 18, 10);
-			SampleResultFormatter f = Format(r);
+			FormatTests.Read(r, 5, ReadingTypes.Control, 110, 130);
+			FormatTests.Read(r, 5, ReadingTypes.Sample, 80, 60, 40, 24);
+			FormatTests.Read(r, 15, ReadingTypes.Control, 90, 90);
+			FormatTests.Read(r, 15, ReadingTypes.Sample, 45, 30, 18, 10);
+			SampleResultFormatter f = FormatTests.Format(r);
 
 			string stats5 = f.StatFormats[0].GetStatistics();
 			Assert.Contains("20.00", stats5);
@@ -240,7 +222,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		public void HundredPercentTestFitsTheWETReverseRegression()
 		{
 			SampleResult r = Wet(new double[] { 1.25, 0.8, 1.25, 0.8, 1.25, 0.8, 1.25, 0.8 });
-			SampleResultFormatter f = Format(r);
+			SampleResultFormatter f = FormatTests.Format(r);
 
 			string stats = f.StatFormats[0].GetStatistics();
 			Assert.Contains("20.00", stats);
@@ -273,13 +255,13 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			p.Validate();
 			SampleResult r = new SampleResult();
 			r.Protocol = p;
-			Read(r, 5, ReadingTypes.Control, new double[] { 98, 102, 99, 101, 100, 100 }.Take(2 * p.Replicates).ToArray());
+			FormatTests.Read(r, 5, ReadingTypes.Control, new double[] { 98, 102, 99, 101, 100, 100 }.Take(2 * p.Replicates).ToArray());
 			double[] light = new double[factors.Length];
 			for (int i = 0; i < light.Length; i++)
 			{
 				light[i] = 100 / (1 + p.ConcentrationSeries[i] / 20 * factors[i]);
 			}
-			Read(r, 5, ReadingTypes.Sample, light);
+			FormatTests.Read(r, 5, ReadingTypes.Sample, light);
 			return r;
 		}
 
@@ -292,7 +274,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		[Fact]
 		public void DINTestGivesG1G2FactorsGLValueAndDINGrid()
 		{
-			SampleResultFormatter f = Format(Din());
+			SampleResultFormatter f = FormatTests.Format(Din());
 
 			string stats = f.StatFormats[0].GetStatistics();
 			Assert.Contains("40.00", stats);
@@ -330,8 +312,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			p.Validate();
 			SampleResult r = new SampleResult();
 			r.Protocol = p;
-			Read(r, 0, ReadingTypes.Control, 100, 100, 100, 100);
-			Read(r, 30, ReadingTypes.Control, 90, 92, 80, 82);
+			FormatTests.Read(r, 0, ReadingTypes.Control, 100, 100, 100, 100);
+			FormatTests.Read(r, 30, ReadingTypes.Control, 90, 92, 80, 82);
 			int count = p.ConcentrationSeries.Count;
 			double[] time0 = new double[count];
 			double[] light = new double[count];
@@ -341,8 +323,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 				time0[i] = 100;
 				light[i] = factor * 100 / (1 + p.ConcentrationSeries[i] / 40);
 			}
-			Read(r, 0, ReadingTypes.Sample, time0);
-			Read(r, 30, ReadingTypes.Sample, light);
+			FormatTests.Read(r, 0, ReadingTypes.Sample, time0);
+			FormatTests.Read(r, 30, ReadingTypes.Sample, light);
 			return r;
 		}
 
@@ -454,12 +436,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		[Fact]
 		public void WETDropsRoguesAndChecksCoverage()
 		{
-			SampleResultFormatter f = Format(Wet(new double[] { 1.1, 1 / 1.1, 3, 1.25, 0.8, 1, 1.25, 0.8, 1, 1.25, 0.8, 1 }));
+			SampleResultFormatter f = FormatTests.Format(Wet(new double[] { 1.1, 1 / 1.1, 3, 1.25, 0.8, 1, 1.25, 0.8, 1, 1.25, 0.8, 1 }));
 			Assert.Contains("20.00", f.StatFormats[0].GetStatistics());
 			Assert.Equal("1.500*", Cell(f.GridFormats[0], 8, 3));
 			Assert.False(f.GridFormats[0].CalculationErrors);
 
-			f = Format(Wet(new double[] { 1.25, 0.8, 1.25, 0.8, 1.25, 0.8, 1.25, 0.001 }));
+			f = FormatTests.Format(Wet(new double[] { 1.25, 0.8, 1.25, 0.8, 1.25, 0.8, 1.25, 0.001 }));
 			Assert.True(f.GridFormats[0].CalculationErrors);
 			Assert.False(f.GraphFormats[0].CalculationErrors);
 			Assert.Equal("0.0040*", Cell(f.GridFormats[0], 11, 3));
@@ -472,7 +454,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		[Fact]
 		public void DINDeleteRemovesTheReplicateGroupFromGL()
 		{
-			SampleResultFormatter f = Format(Din());
+			SampleResultFormatter f = FormatTests.Format(Din());
 			GridFormat grid = f.GridFormats[0];
 			Assert.False(grid.CanDeleteRow(3));
 			grid.DeleteRow(2);

@@ -34,7 +34,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		/// Stores readings of one type and time as the well reading does: in read order, DataIndex
 		/// from 1.
 		/// </summary>
-		static void Read(SampleResult result, int time, Types type, params double[] lights)
+		internal static void Read(SampleResult result, int time, Types type, params double[] lights)
 		{
 			for (int i = 0; i < lights.Length; i++)
 			{
@@ -42,7 +42,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			}
 		}
 
-		static SampleResultFormatter Format(SampleResult result)
+		internal static SampleResultFormatter Format(SampleResult result)
 		{
 			SampleResultFormatter formatter = new SampleResultFormatter(result);
 			formatter.CreateFormatObjects();
