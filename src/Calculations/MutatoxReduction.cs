@@ -250,7 +250,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 					}
 				}
 				else if (hasSolventControls && point.DataIndex > startSampleIndex)
+				{
+					// A deleted well keeps its solvent control, so the later wells stay paired.
 					solventIndex ++;
+				}
 			}
 			// At least two positive points are required to flag the sample as genotoxic.
 			m_positiveGenotoxic = (m_numPositive > 1);
