@@ -22,7 +22,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		}
 
 		[Fact]
-		public void BasicMapReservesATimeZeroRowAboveEachSample()
+		public void BasicMapReservesATimeZeroRowAboveEachSampleAndSolidPhaseDoesNot()
 		{
 			BasicTestProtocol p = ProtocolTests.Make<BasicTestProtocol>(ProtocolEnum.Basic);
 			p.Samples = 2;
@@ -42,6 +42,19 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.Equal("D5", second[4].Coordinate);
 			Assert.Equal(4, second[4].DataIndex);
 			Assert.Equal(80, second[4].Concentration);
+
+			// Solid phase has no time-zero row, and each replicate well takes its dilution's
+			// concentration.
+			SolidPhaseTestProtocol solid = ProtocolTests.Make<SolidPhaseTestProtocol>(ProtocolEnum.SolidPhase);
+			solid.InitialConcentration = 100;
+			solid.Replicates = 2;
+			solid.Validate();
+			map = new IncubatorMap(solid);
+			Assert.Equal("32222", Row(map, 1));
+			Assert.Equal(12.5, map.GetSlot(1, 1).Concentration);
+			Assert.Equal(25, map.GetSlot(0, 2).Concentration);
+			Assert.Equal(25, map.GetSlot(1, 2).Concentration);
+			Assert.Equal(100, map.GetSlot(1, 4).Concentration);
 		}
 
 		[Fact]

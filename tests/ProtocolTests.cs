@@ -70,7 +70,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			AssertSeries(new double[] { 10, 10, 20, 20, 40, 40, 80, 80 }, basic.ConcentrationSeries);
 
 			SolidPhaseTestProtocol solid = Make<SolidPhaseTestProtocol>(ProtocolEnum.SolidPhase);
-			solid.ZeroTimeReading = false;
+			solid.Samples = 2;
 			solid.Replicates = 3;
 			solid.Validate();
 			Assert.Equal(12, solid.ConcentrationSeries.Count);
@@ -152,6 +152,13 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			p.Samples = 2;
 			p.Dilutions = 9;
 			AssertRule(TestProtocolException.Code.MaxSampleRepLengthExceeded, p);
+			// Basic always has its time-zero rows, with or without the flag: 3 samples in
+			// duplicate need 9 rows.
+			p = Make<BasicTestProtocol>(ProtocolEnum.Basic);
+			p.ZeroTimeReading = false;
+			p.Samples = 3;
+			p.Replicates = 2;
+			AssertRule(TestProtocolException.Code.MaxSampleRepLengthExceeded, p);
 
 			DINTestProtocol din = Make<DINTestProtocol>(ProtocolEnum.DIN);
 			din.InitialConcentration = 70;
@@ -210,6 +217,17 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			MutatoxTestProtocol mutatox = MakeMutatox();
 			MutatoxTestProtocol mutatoxCopy = Assert.IsType<MutatoxTestProtocol>(mutatox.Clone());
 			Assert.Equal(4, mutatoxCopy.ReferenceToxicantDilutionFactor);
+
+			// A copy into a new object of the same type keeps that type's own fields.
+			mutatoxCopy = (MutatoxTestProtocol)ProtocolDefinitionRepository.Instance().CreateProtocolObject(mutatox, ProtocolEnum.Mutatox);
+			Assert.Equal(5, mutatoxCopy.SolventControlDilutions);
+			Assert.Equal(4, mutatoxCopy.ReferenceToxicantDilutionFactor);
+			KineticTestProtocol kinetic = Make<KineticTestProtocol>(ProtocolEnum.Kinetic);
+			kinetic.ReadsPerMinute = 6;
+			kinetic.MinutesPerTest = 10;
+			KineticTestProtocol kineticCopy = (KineticTestProtocol)ProtocolDefinitionRepository.Instance().CreateProtocolObject(kinetic, ProtocolEnum.Kinetic);
+			Assert.Equal(6, kineticCopy.ReadsPerMinute);
+			Assert.Equal(10, kineticCopy.MinutesPerTest);
 
 			// A WMP copy needs a WMP source for its own members.
 			Assert.Throws<InvalidCastException>(() =>

@@ -58,7 +58,6 @@ namespace GARDETRA.MicrotoxOmni.Examples
 			protocol.InitialConcentration = 80;
 			protocol.DilutionFactor = 2;
 			protocol.ConcentrationUnits = "%";
-			protocol.ZeroTimeReading = true;
 			protocol.Validate();
 			int id = ProtocolDefinitionRepository.Instance().AddProtocol(protocol);
 

@@ -19,6 +19,18 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 
 		#endregion
 
+		/// <summary>
+		/// The source must be a KineticTestProtocol, or the cast throws InvalidCastException after
+		/// the base members are already copied.
+		/// </summary>
+		public override void CopyMembers(TestProtocol source)
+		{
+			base.CopyMembers(source);
+			KineticTestProtocol kineticSource = (KineticTestProtocol)source;
+			m_readsPerMinute = kineticSource.ReadsPerMinute;
+			m_minutesPerTest = kineticSource.MinutesPerTest;
+		}
+
 		#region Parameters
 
 		public int ReadsPerMinute { get { return m_readsPerMinute; } set { m_readsPerMinute = value; } }

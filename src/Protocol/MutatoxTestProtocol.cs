@@ -22,6 +22,28 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 
 		#endregion
 
+		/// <summary>
+		/// The source must be a MutatoxTestProtocol, or the cast throws InvalidCastException after
+		/// the base members are already copied.
+		/// </summary>
+		public override void CopyMembers(TestProtocol source)
+		{
+			base.CopyMembers(source);
+			MutatoxTestProtocol mutatoxSource = (MutatoxTestProtocol)source;
+			m_solventControls = mutatoxSource.SolventControls;
+			m_solventControlReplicates = mutatoxSource.SolventControlReplicates;
+			m_solventControlDilutions = mutatoxSource.SolventControlDilutions;
+			m_solventControlInitialConcentration = mutatoxSource.SolventControlInitialConcentration;
+			m_solventControlDilutionFactor = mutatoxSource.SolventControlDilutionFactor;
+			m_solventControlUnits = mutatoxSource.SolventControlUnits;
+			m_referenceToxicants = mutatoxSource.ReferenceToxicants;
+			m_referenceToxicantReplicates = mutatoxSource.ReferenceToxicantReplicates;
+			m_referenceToxicantDilutions = mutatoxSource.ReferenceToxicantDilutions;
+			m_referenceToxicantInitialConcentration = mutatoxSource.ReferenceToxicantInitialConcentration;
+			m_referenceToxicantDilutionFactor = mutatoxSource.ReferenceToxicantDilutionFactor;
+			m_referenceToxicantUnits = mutatoxSource.ReferenceToxicantUnits;
+		}
+
 		public override bool TestTimeIsHours
 		{
 			get { return true; }

@@ -130,7 +130,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 		protected void CheckIncubatorBounds()
 		{
 			int rowsPerReplicate = (m_controls + m_dilutions + IncubatorMap.MaxCols - 1) / IncubatorMap.MaxCols;
-			int rowsPerSample = rowsPerReplicate * (m_replicates + (m_zeroTimeReading ? 1 : 0));
+			// Basic and DIN use the time-zero map, which reserves a row above each row of wells.
+			bool time0Map = this is BasicTestProtocol || this is DINTestProtocol;
+			int rowsPerSample = rowsPerReplicate * (m_replicates + (time0Map ? 1 : 0));
 
 			if (m_samples * rowsPerSample > IncubatorMap.MaxRows)
 			{

@@ -248,9 +248,10 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 							{	
 								m_map[headRow+rep, col].Type = IncubatorSlot.SlotType.Sample;
 								m_map[headRow+rep, col].DataIndex = sampleDataIndex++;
-								// wellNum-controls-1 is the dilution number from 0. Example: 2
-								// controls, well 3 takes concentrations[0].
-								m_map[headRow+rep, col].Concentration = concentrations[wellNum-controls-1];
+								// wellNum-controls-1 is the dilution number from 0, and the series
+								// repeats each concentration once per replicate. Example: 2 controls
+								// and duplicates, well 3 takes concentrations[0] and [1].
+								m_map[headRow+rep, col].Concentration = concentrations[(wellNum-controls-1)*reps + rep];
 								sequence.Add(m_map[headRow+rep, col]);
 							}
 						}
