@@ -124,13 +124,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 
 		/// <summary>
 		/// Each sample fills rows of the incubator: its controls and dilutions wrap every MaxCols
-		/// wells, each such row is repeated per replicate, and a time-zero reading adds one more
-		/// row to it. All samples must fit in MaxRows.
+		/// wells, each such row is repeated per replicate, and the time-zero map that Basic and DIN
+		/// use reserves one more row above it. All samples must fit in MaxRows.
 		/// </summary>
 		protected void CheckIncubatorBounds()
 		{
 			int rowsPerReplicate = (m_controls + m_dilutions + IncubatorMap.MaxCols - 1) / IncubatorMap.MaxCols;
-			// Basic and DIN use the time-zero map, which reserves a row above each row of wells.
 			bool time0Map = this is BasicTestProtocol || this is DINTestProtocol;
 			int rowsPerSample = rowsPerReplicate * (m_replicates + (time0Map ? 1 : 0));
 
