@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using C1.Win.C1Chart;
+using GARDETRA.MicrotoxOmni.Core.Calculations;
 using GARDETRA.MicrotoxOmni.Core.Format;
 using GARDETRA.MicrotoxOmni.Core.Protocol;
 using GARDETRA.MicrotoxOmni.Core.Resources;
@@ -103,13 +104,14 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		}
 
 		/// <summary>
-		/// The job 18 readings: one control with no drift (factor 1) and samples read 110 at time
-		/// zero, giving gammas 0.1, 1, 1 and 10 at 0.1, 1, 10 and 100 %.
+		/// The job 18 readings: one control with no drift (factor 1) and samples read 170 at time
+		/// zero, giving gammas 1/16, 0.2879, 1 and 4 at 0.1, 1, 10 and 100 %. But for the 1 % one
+		/// they lie on the line log G = log 4 (log C - 1).
 		/// </summary>
 		static SampleResultFormatter BasicRun()
 		{
 			return TimeZero(Basic(1), new double[] { 100 }, new double[] { 100 },
-				new double[] { 110, 110, 110, 110 }, new double[] { 100, 55, 55, 10 });
+				new double[] { 170, 170, 170, 170 }, new double[] { 160, 132, 85, 34 });
 		}
 
 		#endregion
@@ -117,10 +119,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		#region Jobs
 
 		/// <summary>
-		/// Job 18. In logs, x = -1, 0, 1, 2 and y = -1, 0, 0, 1: Sxx 5, Syy 2, Sxy 3, so log C =
-		/// 1.5 log G + 0.5, EC50 = 10^0.5 = 3.162 %. Residual variance (5 - 9/2)/2 = 0.25, the
-		/// standard error at the mean sqrt(0.25/4) = 0.25, and with t(2) = 4.303 the confidence
-		/// factor is 10^(4.303 x 0.25) = 11.91: range 0.2656 to 37.65. TU50 = 100/3.162 = 31.62.
+		/// Job 18. In logs, x = -1, 0, 1, 2 and y = log G: least squares gives log C = 1.676 log G +
+		/// 0.9787, EC50 = 9.522 %, r squared 0.9985. With t(2) = 4.303 over the four points the
+		/// confidence factor is 1.388 (range 6.862 to 13.21), and the TU range takes t = 3.182:
+		/// TU50 10.50, 8.243 to 13.38. Reverse regression solves log G = 0.5959 log C - 0.5837 for
+		/// C: a limit line at 80 % (gamma 4) lies at 97.66 %, one at gamma 1/4 at 0.93 %, and the
+		/// TU range comes from the concentrations' spread: 9.074 to 12.11.
 		/// </summary>
 		[Fact]
 		public void BasicTestGivesEC50WithItsRangeGridAndCharts()
@@ -129,41 +133,51 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			SampleResultFormatter f = BasicRun();
 
 			string stats = f.StatFormats[0].GetStatistics();
-			Assert.Contains("3.162%", stats);
-			Assert.Contains("0.2656", stats);
-			Assert.Contains("37.65", stats);
-			Assert.Contains("11.91", stats);
-			Assert.Contains("LOG C = 1.500 x LOG G +0.5000", stats);
-			Assert.Contains("31.62", stats);
-			Assert.Contains("0.9000", stats);   // r squared: 3^2 / (5 x 2)
+			Assert.Contains("9.522%", stats);
+			Assert.Contains("6.862", stats);
+			Assert.Contains("13.21", stats);
+			Assert.Contains("1.388", stats);
+			Assert.Contains("LOG C = 1.676 x LOG G +0.9787", stats);
+			Assert.Contains("(TU50): 10.50 (8.243 to 13.38)", stats);
+			Assert.Contains("0.9985", stats);
 
 			GridFormat grid = f.GridFormats[0];
 			Assert.Equal(5, grid.GetDataTable().Rows.Count);
 			Assert.Equal("1.000#", Cell(grid, 0, 4));
 			Assert.Equal("0.10", Cell(grid, 1, 1));
-			Assert.Equal("110", Cell(grid, 1, 2));
-			Assert.Equal("0.1000#", Cell(grid, 1, 4));
-			Assert.Equal("9.09%", Cell(grid, 1, 5));
-			Assert.Equal("10.00#", Cell(grid, 4, 4));
-			Assert.Equal("90.91%", Cell(grid, 4, 5));
+			Assert.Equal("170", Cell(grid, 1, 2));
+			Assert.Equal("0.0625#", Cell(grid, 1, 4));
+			Assert.Equal("5.88%", Cell(grid, 1, 5));
+			Assert.Equal("4.000#", Cell(grid, 4, 4));
+			Assert.Equal("80.00%", Cell(grid, 4, 5));
+			Assert.Null(grid.GetReadingForRowCol(1, 4));
 
 			GraphFormat graph = f.GraphFormats[0];
-			Assert.Equal("3.16", graph.LimitLineConcentration);
+			Assert.Equal("9.52", graph.LimitLineConcentration);
 			C1Chart gamma = Chart(graph, GraphTypes.Gamma);
 			Assert.Equal(3, gamma.ChartGroups.Group0.ChartData.SeriesList.Count);
 			AssertValues(new double[] { 0.1, 1, 10, 100 }, Series(gamma, 0).X);
-			AssertValues(new double[] { 0.1, 1, 1, 10 }, Series(gamma, 0).Y);
+			AssertValues(new double[] { 0.0625, 0.2879, 1, 4 }, Series(gamma, 0).Y);
 			Assert.Equal(0.1, gamma.ChartArea.AxisX.Min, 6);
 			Assert.Equal(100, gamma.ChartArea.AxisX.Max, 6);
 			AssertValues(new double[] { 1, 1 }, Series(gamma, 1).Y);
-			// Best fit: log G = 0.6 log C - 0.3, drawn from the axis minimum.
-			Assert.Equal(Math.Pow(10, -0.9), Series(gamma, 2).Y[0], 6);
+			// Best fit, drawn from the axis minimum: 10^(-0.5959 - 0.5837).
+			Assert.Equal(0.06613, Series(gamma, 2).Y[0], 4);
 			Assert.Equal("4#", gamma.ChartLabels.LabelsCollection[3].Text);
 
 			C1Chart effect = Chart(graph, GraphTypes.PercentEffect);
-			AssertValues(new double[] { 9.09, 50, 50, 90.91 }, Series(effect, 0).Y);
+			AssertValues(new double[] { 5.88, 22.35, 50, 80 }, Series(effect, 0).Y);
 			AssertValues(new double[] { 50, 50 }, Series(effect, 1).Y);
 			Assert.Equal(100, effect.ChartArea.AxisX.Max, 6);
+
+			m_calc.UseReverseRegression = true;
+			f = BasicRun();
+			Assert.Contains("(TU50): 10.48 (9.074 to 12.11)", f.StatFormats[0].GetStatistics());
+			graph = f.GraphFormats[0];
+			graph.LimitLinePercentEffect = "80";
+			Assert.Equal("97.66", graph.LimitLineConcentration);
+			graph.LimitLineGamma = "0.25";
+			Assert.Equal("0.93", graph.LimitLineConcentration);
 		}
 
 		/// <summary>
@@ -200,6 +214,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.Equal("0.5000#", Cell(grid, 2, 3));
 			Assert.Equal("33.33%", Cell(grid, 2, 4));
 			Assert.Equal("4.000#", Cell(f.GridFormats[1], 4, 3));
+			Assert.Null(grid.GetReadingForRowCol(2, 3));
 
 			C1Chart gamma = Chart(f.GraphFormats[1], GraphTypes.Gamma);
 			Assert.Equal(4, gamma.ChartGroups.Group0.ChartData.SeriesList.Count);
@@ -296,6 +311,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.EndsWith("0.00", Cell(grid, 1, 6));
 			Assert.Equal("1", Cell(grid, 15, 1));
 			Assert.Equal("66.67", Cell(grid, 15, 5));
+			Assert.Null(grid.GetReadingForRowCol(0, 5));
 		}
 
 		/// <summary>
@@ -329,8 +345,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		}
 
 		/// <summary>
-		/// Job 27. Deleting the 1 % row of the job 18 result leaves x = -1, 1, 2 and y = -1, 0, 1:
-		/// log C = 1.5 log G + 2/3, EC50 = 10^(2/3) = 4.642 %. Restoring it brings back 3.162 %.
+		/// Job 27. Deleting the 1 % row of the job 18 result (gamma 0.2879, off the line) leaves
+		/// the line log G = log 4 (log C - 1): EC50 10.00 %. Restoring it brings back 9.522 %.
 		/// </summary>
 		[Fact]
 		public void DeletingAndRestoringAPointRecalculatesOnRefresh()
@@ -342,15 +358,15 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 
 			grid.DeleteRow(2);
 			f.Refresh();
-			Assert.Contains("4.642%", f.StatFormats[0].GetStatistics());
-			Assert.Equal("1.000D", Cell(f.GridFormats[0], 2, 4));
+			Assert.Contains("10.00%", f.StatFormats[0].GetStatistics());
+			Assert.Equal("0.2879D", Cell(f.GridFormats[0], 2, 4));
 			Assert.Equal("2D", Chart(f.GraphFormats[0], GraphTypes.Gamma).ChartLabels.LabelsCollection[1].Text);
 			Assert.True(grid.CanRestoreRow(2));
 
 			grid.RestoreRow(2);
 			f.Refresh();
-			Assert.Contains("3.162%", f.StatFormats[0].GetStatistics());
-			Assert.Equal("1.000#", Cell(f.GridFormats[0], 2, 4));
+			Assert.Contains("9.522%", f.StatFormats[0].GetStatistics());
+			Assert.Equal("0.2879#", Cell(f.GridFormats[0], 2, 4));
 		}
 
 		#endregion
@@ -360,20 +376,23 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		/// <summary>
 		/// Time-zero correction factor at 5 minutes (3 % spread): ratios 0.90, 0.91, 0.89, 0.60
 		/// and 0.10. The 0.10 never counts (under 0.20); 0.60 is furthest from the mean 0.825 and
-		/// is dropped, leaving 0.90. With every ratio under 0.20 there is no factor at all.
+		/// is dropped, leaving 0.90. With every ratio under 0.20 there is no factor at all. A grid
+		/// whose calculations are cleared reports no error.
 		/// </summary>
 		[Fact]
 		public void CorrectionFactorRejectsControlsOutOfRange()
 		{
 			SampleResultFormatter f = TimeZero(Basic(5), new double[] { 100, 100, 100, 100, 100 },
 				new double[] { 90, 91, 89, 60, 10 }, new double[] { 100, 100, 100, 100 },
-				new double[] { 45, 45, 18, 9 });
+				new double[] { 80, 60, 30, 10 });
 			GridFormat grid = f.GridFormats[0];
 			Assert.Contains("0.9000", f.StatFormats[0].GetStatistics());
 			Assert.Equal("0.9000#", Cell(grid, 0, 4));
 			Assert.Equal("0.6000*", Cell(grid, 3, 4));
 			Assert.Equal("0.1000*", Cell(grid, 4, 4));
-			Assert.Equal("1.000#", Cell(grid, 5, 4));
+			Assert.Equal("0.1250#", Cell(grid, 5, 4));
+			Assert.False(grid.CalculationErrors);
+			grid.Refresh();
 			Assert.False(grid.CalculationErrors);
 
 			f = TimeZero(Basic(2), new double[] { 100, 100 }, new double[] { 10, 15 },
@@ -386,10 +405,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 		/// <summary>
 		/// Too few valid gammas (0.05 to 100) for a standard fit. Two points (0.5 at 1 %, 2 at
 		/// 10 %) give the exact line through them, EC50 10^0.5 = 3.162 %, still drawn; one point
-		/// gives only the correction factor and its effect, 33.33 %.
+		/// gives only the correction factor and its effect, 33.33 %. Gammas 0.1, 1, 1 and 10 fit
+		/// with a confidence factor of 11.91, over 1.5: no EC50, only the highest effect.
 		/// </summary>
 		[Fact]
-		public void TooFewValidPointsGiveTheirRegressionExceptionInTheStatistics()
+		public void TooFewValidPointsOrAPoorFitGiveTheirRegressionExceptionInTheStatistics()
 		{
 			SampleResultFormatter f = TimeZero(Basic(1), new double[] { 100 }, new double[] { 100 },
 				new double[] { 120, 120, 120, 120 }, new double[] { 119, 80, 40, 1 });
@@ -408,6 +428,49 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.Contains("33.33%", stats);
 			Assert.Contains("1.000", stats);
 			Assert.True(f.GraphFormats[0].CalculationErrors);
+
+			f = TimeZero(Basic(1), new double[] { 100 }, new double[] { 100 },
+				new double[] { 110, 110, 110, 110 }, new double[] { 100, 55, 55, 10 });
+			stats = f.StatFormats[0].GetStatistics();
+			Assert.Contains("The confidence factor is out of range.", stats);
+			Assert.Contains("90.91%", stats);
+			Assert.True(f.GridFormats[0].CalculationErrors);
+		}
+
+		/// <summary>
+		/// AutoCalc over eight dilutions of 100 % by 2 whose gammas bend upward (time zero 100, the
+		/// first well deleted): the nearest valid gamma to the EC gamma centres the windows it
+		/// tries. EC50 takes wells 4 to 7 (the deleted first well, gamma 1, is not the nearest):
+		/// 10.99 %. The same regression reused for EC50 after EC80 (wells 4 to 8) keeps no mark
+		/// on the eighth well.
+		/// </summary>
+		[Fact]
+		public void AutoCalcFitsTheBestWindowAroundTheNearestValidPoint()
+		{
+			m_calc.AutoCalc = true;
+			BasicTestProtocol p = ProtocolTests.Make<BasicTestProtocol>(ProtocolEnum.Basic);
+			p.TestTime2 = 0;
+			p.Dilutions = 8;
+			p.InitialConcentration = 100;
+			p.DilutionFactor = 2;
+			p.Validate();
+			SampleResult r = new SampleResult();
+			r.Protocol = p;
+			FormatTests.Read(r, 0, ReadingTypes.Control, 100);
+			FormatTests.Read(r, 0, ReadingTypes.Sample, 100, 100, 100, 100, 100, 100, 100, 100);
+			FormatTests.Read(r, 5, ReadingTypes.Control, 100);
+			FormatTests.Read(r, 5, ReadingTypes.Sample, 50, 93, 84, 64, 47, 30, 17, 9);
+			r.Time1Samples[0].Ignore = true;
+			Assert.Contains("EC50 concentration: 10.99", FormatTests.Format(r).StatFormats[0].GetStatistics());
+
+			TimeZeroReduction reduction = new TimeZeroReduction(Reduction.TimePeriod.Time1, r);
+			Regression regression = new Regression(reduction);
+			reduction.Calculate();
+			regression.Calculate(80);
+			Assert.True(reduction.SamplePoints[7].UsedInCalculation);
+			regression.Calculate(50);
+			Assert.Equal(10.99, regression.EcConcentration, 2);
+			Assert.False(reduction.SamplePoints[7].UsedInCalculation);
 		}
 
 		/// <summary>

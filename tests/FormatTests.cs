@@ -128,8 +128,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			EndsLines(stats, "100.0", "90.00", "95.00", "63.00", "1.050");
 			Assert.Contains("47.50 (", f.StatFormats[1].GetStatistics());
 
-			// Controls first, then samples; gamma = 0.9 x 95 / It - 1.
+			// Controls first, then samples; gamma = 0.9 x 95 / It - 1. A gamma cell holds no reading.
 			DataTable grid = f.GridFormats[0].GetDataTable();
+			Assert.Null(f.GridFormats[0].GetReadingForRowCol(5, 3));
 			Assert.Equal("100|100|100|100|100|95|95|95|95|95", Column(grid, 1));
 			Assert.Equal("90|92|88|90|90|60|62|58|60|60", Column(grid, 2));
 			Assert.Equal("|||||0.4250#|0.3790#|0.4741#|0.4250#|0.4250#", Column(grid, 3));
@@ -263,6 +264,18 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			r = Result(p, "A");
 			Read(r, 5, Types.Control, 0);
 			Read(r, 5, Types.Sample, 60);
+			Assert.True(Format(r).GridFormats[0].CalculationErrors);
+
+			// Every well left brighter than the control (gamma 90 / 100 - 1) beside a deleted
+			// one: hormesis.
+			p = ProtocolTests.Make<ScreeningTestProtocol>(ProtocolEnum.Screening);
+			p.TestTime2 = 0;
+			p.ZeroTimeReading = false;
+			p.Replicates = 3;
+			r = Result(p, "A");
+			Read(r, 5, Types.Control, 90);
+			Read(r, 5, Types.Sample, 100, 100, 60);
+			r.Time1Samples[2].Ignore = true;
 			Assert.True(Format(r).GridFormats[0].CalculationErrors);
 		}
 

@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Threading;
 using GARDETRA.MicrotoxOmni.Core.Protocol;
 using Xunit;
 
@@ -84,6 +86,19 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			din.InitialConcentration = 50;
 			Assert.Equal(1, din.Controls);
 			Assert.Equal(9, din.Dilutions);
+			// Under a comma decimal separator 33.33 is still found in the DIN table.
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				din.InitialConcentration = 33.33;
+				din.Validate();
+				Assert.Equal(33.33, din.ConcentrationSeries[din.ConcentrationSeries.Count - 1], 2);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 
 			ComparisonTestProtocol comparison = Make<ComparisonTestProtocol>(ProtocolEnum.Comparison);
 			comparison.Replicates = 5;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GARDETRA.MicrotoxOmni.Core.Protocol;
 
 namespace GARDETRA.MicrotoxOmni.Core.Calculations
@@ -155,7 +156,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		{
 			for (int i = 0; i < HandleTable.Length; i++)
 			{
-				if (HandleTable[i] == concentration.ToString())
+				if (HandleTable[i] == concentration.ToString(CultureInfo.InvariantCulture))
 				{
 					index = i;
 					return true;

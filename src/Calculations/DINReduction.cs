@@ -204,7 +204,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			int gammaHormesisCount = 0;
 			foreach (DataPoint point in m_samplePoints)
 			{
-				if ((point.Gamma < GammaHormesisLimit) && (!point.Deleted))
+				if ((point.Gamma < GammaHormesisLimit) || point.Deleted)
 				{
 					gammaHormesisCount ++;
 				}

@@ -189,13 +189,13 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
             if (regression.IsReverseRegression)
             {
                 gammaSlope = regression.GammaSlope;
-                // Keeps the intercept/slope division finite when the fitted gamma slope is exactly
+                // Keeps the division by the slope finite when the fitted gamma slope is exactly
                 // zero.
                 if (gammaSlope == 0)
                 {
                     gammaSlope = 0.0001;
                 }
-                concentration = Math.Pow(10, (Math.Log10(gamma) - (regression.GammaIntercept / gammaSlope)));
+                concentration = Math.Pow(10, (Math.Log10(gamma) - regression.GammaIntercept) / gammaSlope);
             }
             else
             {
@@ -240,7 +240,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
                 {
                     gammaSlope = 0.0001;
                 }
-                concentration = Math.Pow(10, (Math.Log10(gamma) - (regression.GammaIntercept / gammaSlope)));
+                concentration = Math.Pow(10, (Math.Log10(gamma) - regression.GammaIntercept) / gammaSlope);
             }
             else
             {

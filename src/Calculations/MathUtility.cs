@@ -35,8 +35,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 
 		public static int CInt(double number) 
 		{
-			// The (int) cast truncates toward zero, so for negative input the remainder is zero or
-			// negative and the value never rounds up.
+			// The (int) cast truncates toward zero, so a negative number is rounded as its
+			// magnitude: -2.7 gives -3.
+			if (number < 0)
+			{
+				return -CInt(-number);
+			}
 			double remainder = number - (int) number;
 			bool isOdd = (((int) number) % 2 != 0);
 

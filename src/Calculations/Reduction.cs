@@ -83,6 +83,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			m_meanTimeTSample = Double.NaN;
 			m_percentDifference = Double.NaN;
 			m_percentCorrectionFactor = Double.NaN;
+			m_meanPercentEffect = 0.0;
 			m_regressionPointCount = 0;
 			m_hormesis = false;
 

@@ -75,6 +75,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		protected double m_coeffOfDetermination = 0.0;
 		protected double m_meanLogGamma = 0.0;
 		protected double m_squareDiffGamma = 0.0;
+		protected double m_meanLogConc = 0.0;
+		protected double m_squareDiffConc = 0.0;
+		protected int m_numPoints = 0;
 		protected double m_residualVariance = 0.0;
 		protected double m_toxicityConc = 0.0;
 		protected double m_toxicityConfLow = 0.0;
@@ -118,6 +121,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			m_coeffOfDetermination = 0.0;
 			m_meanLogGamma = 0.0;
 			m_squareDiffGamma = 0.0;
+			m_meanLogConc = 0.0;
+			m_squareDiffConc = 0.0;
+			m_numPoints = 0;
 			m_residualVariance = 0.0;
 			m_toxicityConc = 0.0;
 			m_toxicityConfLow = 0.0;
@@ -320,14 +326,14 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			CalcEcConfidenceRange(m_ecxxConc, m_confFactor, out m_ecConfLow, out m_ecConfHigh);
 			MarkUsedInRegression(m_reduction.SamplePoints, m_lowPointIndex, m_highPointIndex);
 			m_ecxxConcExtrap = TestForEcConcExtrapolate(m_reduction.SamplePoints, m_ecxxConc);
-			// The point count passed here is highPointIndex - lowPointIndex, which is one less
-			// than the span, and the value of interest is fixed at 1.0 (log10 of 1 is 0).
+			// The toxicity concentration is the one at gamma 1 (log10 of 1 is 0). Reverse mode
+			// takes its log concentration and the concentration statistics, as Regress does.
 			double stdEstErr = CalcStandardErrorEstimate(IsReverseRegression,
-												 m_highPointIndex - m_lowPointIndex,
-												 1.0,
+												 m_numPoints,
+												 IsReverseRegression ? -m_gammaIntercept / m_gammaSlope : 1.0,
 												 m_residualVariance, 
-									   			 m_meanLogGamma, 
-									   			 m_squareDiffGamma);
+									   			 IsReverseRegression ? m_meanLogConc : m_meanLogGamma, 
+									   			 IsReverseRegression ? m_squareDiffConc : m_squareDiffGamma);
 			CalcToxicityConfidenceRange(stdEstErr,
 									    m_toxicityConc,
 									    m_lowPointIndex,
@@ -468,10 +474,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 											 meanLogGamma, 
 											 tempVal2);
 			}
+			stdErrEstConfFactor = System.Math.Pow(10, TData[tDataIndex - ConfFactorTDataAdj] * stdErrEstimate);
 			if(stdErrEstConfFactor > Regression.MaxConfFactor) 
 			{ stdErrEstConfFactor = Regression.InvalidConfFactor; }
-			else 
-			{ stdErrEstConfFactor = System.Math.Pow(10, TData[tDataIndex - ConfFactorTDataAdj] * stdErrEstimate); }
 			// Because the comparison is <=, a later window with an equal factor replaces an
 			// earlier one.
 			if(stdErrEstConfFactor <= m_confFactor)
@@ -484,6 +489,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 				m_coeffOfDetermination = coeffOfDetermination;
 				m_meanLogGamma = meanLogGamma;
 				m_squareDiffGamma = tempVal2;
+				m_meanLogConc = meanLogConc;
+				m_squareDiffConc = tempVal;
+				m_numPoints = numPoints;
 				m_residualVariance = residualVariance;  
 				m_lowPointIndex = lowPointIndex;
 				m_highPointIndex = highPointIndex;
@@ -500,8 +508,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			// Find Point Closest To EC% Concentration
 			int lowPoint = 0, highPoint = points.Count - 1;
 			int i, j = 0;
-			// The starting distance comes from point 0 even when point 0 is invalid or deleted.
-			double deltaGammaTemp = 0, smallestDeltaGamma = Math.Abs(m_ecGamma - points[lowPoint].Gamma);
+			double deltaGammaTemp = 0, smallestDeltaGamma = Double.MaxValue;
 			int smallestIndex = lowPoint;
 			for(i = lowPoint; i <= highPoint;i ++)
 			{				
@@ -688,10 +695,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		
 		protected virtual void CalcToxicityConfidenceRange(double stdErrorEstimate, double toxicityConc, int lowPointIndex, int highPointIndex, out double lowRange, out double highRange)
 		{
-			// The t value is rounded to an integer by MathUtility.CInt before use. The index is
-			// the window span minus one, so it needs highPointIndex > lowPointIndex.
-			int tDataIndex = MathUtility.CInt(TData[highPointIndex - lowPointIndex - 1]);
-			double stdIncrement = System.Math.Pow(10.0, (tDataIndex + 0) * stdErrorEstimate);
+			// The index is the window span minus one, so it needs highPointIndex > lowPointIndex.
+			double tValue = TData[highPointIndex - lowPointIndex - 1];
+			double stdIncrement = System.Math.Pow(10.0, tValue * stdErrorEstimate);
 			if(stdIncrement == 0) { throw new DivideByZeroException(); }
 			lowRange = toxicityConc / stdIncrement;
 			highRange = toxicityConc * stdIncrement;
@@ -699,11 +705,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		
 		protected virtual void MarkUsedInRegression(DataPointCollection points, int lowPointIndex, int highPointIndex)
 		{
-			for(int i = lowPointIndex; i <= highPointIndex; i++)
+			for(int i = 0; i < points.Count; i++)
 			{
-				// Only points inside the chosen window are written. Points outside it keep
-				// whatever flag they had before.
-				points[i].UsedInCalculation = (!points[i].Invalid) && (!points[i].Deleted);
+				// Points outside the chosen window are cleared, so an earlier Calculate leaves none.
+				points[i].UsedInCalculation = (i >= lowPointIndex) && (i <= highPointIndex)
+					&& (!points[i].Invalid) && (!points[i].Deleted);
 			}
 		} // end MarkUsedInRegression()
 		

@@ -272,13 +272,13 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 				hormesisCount = 0;
 			foreach (DataPoint point in m_samplePoints)
 			{
-				if (point.Gamma < Reduction.GammaHormesisLimit && !point.Deleted)
+				if (point.Gamma < Reduction.GammaHormesisLimit || point.Deleted)
 				{
 					hormesisCount++;
 				}
 			}
-			// Hormesis is flagged when every sample point, deleted ones included in the total, is
-			// below -0.05, or when no point has a gamma inside the valid range.
+			// Hormesis is flagged when every sample point that is not deleted is below -0.05, or
+			// when no point has a gamma inside the valid range.
 			if (hormesisCount == m_samplePoints.Count || m_regressionPointCount == 0)
 			{
 				m_hormesis = true;

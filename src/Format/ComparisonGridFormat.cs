@@ -81,6 +81,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				controlReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Control);
 				sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
 			}
+			else
+			{
+				return null;
+			}
 
 			Reading reading = null;
 			if (controlReadings.Count > row)

@@ -95,6 +95,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			{
 				sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
 			}
+			else
+			{
+				return null;
+			}
 			Reading reading = sampleReadings[row];
 			return reading;
 		}

@@ -220,10 +220,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Format {
 		/// </summary>
 		public bool CalculationErrors {
 			get {
-				// This accesses m_reduction when there is no reduction or regression exception, so
-				// it requires SetCalculations to have supplied a reduction.
+				// Without a reduction (before SetCalculations or after Refresh) only the exception
+				// counts.
 				return m_statException is ReductionException || m_statException is RegressionException
-					|| m_reduction.HasNonFatalCalculationErrors;
+					|| (m_reduction != null && m_reduction.HasNonFatalCalculationErrors);
 			}
 		}
 		/// <summary>

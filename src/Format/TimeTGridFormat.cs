@@ -116,6 +116,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				controlReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Control);
 				sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
 			}
+			else
+			{
+				return null;
+			}
 
 			Reading currentReading = null;
 			// Uses the same control-first offset as the base class. Example: with 3 controls, row

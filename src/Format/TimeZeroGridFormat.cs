@@ -133,6 +133,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				controlReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Control);
 				sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
 			}
+			else
+			{
+				return null;
+			}
 
 			Reading currentReading = null;
 			// Rows are numbered controls first, then samples offset by the control count. Example:
