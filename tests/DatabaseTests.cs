@@ -302,6 +302,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			SampleResult reloaded = m_results.GetSampleResult(stored.ResultID, stored.InstrumentID);
 			Assert.Equal(ColorCorrectionMode.Manual, reloaded.ColorCorrection);
 			Assert.Equal("15:Sample:2:777:0.75:0.4:True", Readings(new[] { reloaded.GetReading(15, ReadingTypes.Sample, 1) }));
+
+			// The mode passed is the one stored.
+			m_results.UpdateColorCorrectionMode(reloaded, ColorCorrectionMode.None);
+			Assert.Equal(ColorCorrectionMode.None, m_results.GetSampleResult(stored.ResultID, stored.InstrumentID).ColorCorrection);
 		}
 
 		[Fact]

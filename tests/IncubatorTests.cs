@@ -55,6 +55,15 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.Equal(25, map.GetSlot(0, 2).Concentration);
 			Assert.Equal(25, map.GetSlot(1, 2).Concentration);
 			Assert.Equal(100, map.GetSlot(1, 4).Concentration);
+
+			// With single replicates each sample takes the row below the last one, the fourth too.
+			solid.Replicates = 1;
+			solid.Samples = 4;
+			solid.Validate();
+			map = new IncubatorMap(solid);
+			Assert.Equal("32222", Row(map, 3));
+			Assert.Equal("00000", Row(map, 4));
+			Assert.Equal("D1", map.ReadSequences[3][0].Coordinate);
 		}
 
 		[Fact]

@@ -224,6 +224,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Tests
 			Assert.Equal(3, filter.TrendDataPoints.Count);
 			Assert.Equal(500, filter.TrendDataPoints[2].MonitorValue, 6);
 			Assert.Equal(550 / 3.0, filter.TrendDataPoints[2].Mean, 6);
+
+			// At EC50 100000 no dilution has a gamma in range: there is no EC50, so no point.
+			filter.SampleResults = Site(24, 26, 100000);
+			filter.Execute(Reduction.TimePeriod.Time1, TrendSite.MonitorField.Ecxx);
+			Assert.Equal(2, filter.TrendDataPoints.Count);
+			Assert.Equal(25, filter.TrendDataPoints[1].Mean, 6);
 		}
 	}
 }

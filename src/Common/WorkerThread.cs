@@ -85,8 +85,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Common
        /// </summary>
         private void Process()
         {
-            // Until this runs, the event is still signaled from the constructor, so a Join called
-            // before the worker thread actually begins returns at once.
+            // Resume has already reset the event, so a Join called before the worker thread
+            // actually begins waits for it.
             m_Stopped.Reset();	// Set state to non-signaled,running
             bool bQuit = false;
 
@@ -149,7 +149,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Common
         public void Resume()
         {
             // A Thread can be started only once, so a second Resume, or one after Stop, throws
-            // ThreadStateException.
+            // ThreadStateException. The event is reset first, so a Join right after this waits
+            // even before the worker thread begins.
+            m_Stopped.Reset();
             m_Thread.Start();
         }
 

@@ -45,8 +45,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Resources
 					retVal = null;
 				}
 			}
-			// Only the last stream opened is closed here.
-			if(stream != null)
+			// A bitmap reads from its stream for as long as it lives, so the last stream opened is
+			// closed here only when no bitmap was made from it.
+			if(stream != null && retVal == null)
 			{
 				stream.Close();
 			}

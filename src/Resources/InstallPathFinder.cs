@@ -31,6 +31,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Resources
 				}
 				catch
 				{
+					rk.Close();
 					throw new FileNotFoundException("You need to have a Release version installed for proper operation of the DatabaseSettings.cs file");
 				}
 			}

@@ -848,9 +848,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Results
 			Database.IOmniDatabase db = Database.OmniDatabase.Instance();
 			db.SetStoredProcedure("Core_spUpdateResultColorCorrectionMode");
 
-			// The value written comes from result.ColorCorrection, not from mode, so the result
-			// must already carry the new mode before this is called.
-			db.AddParameter("@UpdateColorCorrection", (int)result.ColorCorrection);
+			// The value written is mode; the result only names the row to update.
+			db.AddParameter("@UpdateColorCorrection", (int)mode);
 			db.AddParameter("@ResultID", result.ResultID);
 			db.AddParameter("@InstrumentID", result.InstrumentID);
 

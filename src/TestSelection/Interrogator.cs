@@ -93,9 +93,11 @@ namespace GARDETRA.MicrotoxOmni.Core.TestSelection
 				
 				int replyIndex = 0;
 				string sQuestion = OmniResources.LoadString(node.Descriptor);
-				if(OnQuestion != null)
+				// A copy, so a handler removed on another thread is not called as null.
+				QuestionHandler onQuestion = OnQuestion;
+				if(onQuestion != null)
 				{
-					OnQuestion(sQuestion, answers, ref replyIndex, ref bAbort);
+					onQuestion(sQuestion, answers, ref replyIndex, ref bAbort);
 					
 					// validate the selection....
 					if(replyIndex < 0 || replyIndex >= node.Children.Count)
@@ -113,9 +115,10 @@ namespace GARDETRA.MicrotoxOmni.Core.TestSelection
 				}
 			}
 			
-			if(!bAbort && OnMethodFound != null)
+			MethodFoundHandler onMethodFound = OnMethodFound;
+			if(!bAbort && onMethodFound != null)
 			{
-				OnMethodFound(node.Descriptor);
+				onMethodFound(node.Descriptor);
 			}
 		}
 		//============================================================================

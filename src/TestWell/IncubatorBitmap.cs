@@ -47,8 +47,8 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 			{
 				// Passing g gives the copy the same resolution as m_bitmap.
 				m_lightReadingBitmap = new
-					Bitmap(sourceLightReadingBitmap.Height,
-					       sourceLightReadingBitmap.Width, g);
+					Bitmap(sourceLightReadingBitmap.Width,
+					       sourceLightReadingBitmap.Height, g);
 			}
 
 			// Copy from non-transparent source bitmap to the transparent bitmap
@@ -56,8 +56,8 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 			using(Graphics graphics2 = Graphics.FromImage(m_lightReadingBitmap))
 			{
 				graphics2.DrawImage(sourceLightReadingBitmap, 0, 0, 
-					sourceLightReadingBitmap.Height,
-					sourceLightReadingBitmap.Width);
+					sourceLightReadingBitmap.Width,
+					sourceLightReadingBitmap.Height);
 
 				sourceLightReadingBitmap.Dispose();
 			}
@@ -202,6 +202,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 			
 				slotFillBrush.Dispose();
 				backgroundBrush.Dispose();
+				slotOutlinePen.Dispose();
 			}
 		}
 

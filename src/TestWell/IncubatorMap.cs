@@ -274,15 +274,15 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 
 					if(reps == 1)
 					{	
-						// With single replicates the third and fourth samples (sample index 2 and
-						// 3) are repositioned to fixed rows instead of continuing from the running
-						// headRow.
+						// With single replicates the samples after the third and fourth (sample
+						// index 2 and 3) start at fixed rows 3 and 4, just below the rows those
+						// two filled.
 						switch(sample)
 						{	case 2:
-								headRow = 2;
+								headRow = 3;
 								break;
 							case 3:
-								headRow = 3;
+								headRow = 4;
 								break;
 							default:
 								break;

@@ -46,6 +46,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
         {
             TrendDataPoint trendPoint = null;
             if (monitorField == TrendSite.MonitorField.None) throw new System.ArgumentException();
+            m_trendPoints.Clear();
             for (int ndx = 0; ndx < NumPlotPoints; ndx++)
             {
                 try
@@ -65,6 +66,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
                 {
                     if (exc.ErrorSeverity == Core.Common.MicrotoxOmniException.Severity.Fatal)
                         throw exc;
+                    // Only a two-point fit keeps its values; the mean percent effect is the reduction's
+                    if (exc.ErrorCode != RegressionException.Code.NumDataPoints2 && monitorField != TrendSite.MonitorField.AvgPercentEffect)
+                        continue;           // no fitted value to trend, continue to next
                 }
                 m_trendPoints.Add(trendPoint);
             }
