@@ -76,9 +76,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			foreach (DataPoint point in m_samplePoints)
 			{
 				// trap for divde by zero error - matches original version
-				if (point.TimeTReading == 0)
+				if (point.TimeTReading == Reduction.GammaDivZeroTrap)
 				{
-					point.TimeTReading = 0.0001;
+					point.TimeTReading = Reduction.GammaDivZeroCorrect;
 				}
 				// calc gamma
 				point.Gamma = m_percentCorrectionFactor * point.Time0Reading / point.TimeTReading - 1.0;
@@ -100,9 +100,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 
 		protected virtual void CheckForHormesis()
 		{			
-			if (m_meanTimeTControl == 0.0)
+			if (m_meanTimeTControl == ControlAvgDivZeroTrap)
 			{
-				m_meanTimeTControl = 0.0001;
+				m_meanTimeTControl = ControlAvgDivZeroCorrect;
 			}
 
 			// A negative difference means the corrected sample outshines the control, which is

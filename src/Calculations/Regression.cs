@@ -441,7 +441,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			}
 			// Floors a zero or negative residual variance, which happens with a perfect fit or
 			// rounding, so the standard error stays real and nonzero.
-			if(residualVariance <= 0) { residualVariance = .0001; }
+			if(residualVariance <= 0) { residualVariance = Regression.ResidualVarianceLowValue; }
 			
 			logConcSlope = sumCrossProducts / tempVal2;
 			logGammaSlope = sumCrossProducts / tempVal;

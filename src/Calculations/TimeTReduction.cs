@@ -130,11 +130,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			// eliminate buggy time T readings 0
 			foreach (DataPoint point in m_controlPoints)
 			{
-				if (point.TimeTReading == 0.00) 
+				if (point.TimeTReading == Reduction.CorrectionFactorDivZeroTrap) 
 				{
 					// Zero readings are nudged to 0.0001 before they are averaged or used as a
 					// factor.
-					point.TimeTReading = 0.0001;
+					point.TimeTReading = Reduction.CorrectionFactorDivZeroCorrect;
 				}
 
 				point.Invalid = false;
@@ -168,7 +168,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 				double avgControls;
 
 				// case all readings are pre-filtered out
-				if (controls.Count < 2) 
+				if (controls.Count < ControlDataQualityMin) 
 				{
 					return false;
 				} 
@@ -185,7 +185,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 						 m_meanCorrectionFactor = avgControls; 
 						 return true;
 					}
-				} while (controls.Count >= 2);
+				} while (controls.Count >= ControlDataQualityMin);
 
 				// This is reached when filtering leaves fewer than two controls, so the correction
 				// factor is treated as invalid.
@@ -202,9 +202,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 
 			foreach (DataPoint point in m_samplePoints) 
 			{
-				if (point.TimeTReading == 0.00) 
+				if (point.TimeTReading == Reduction.GammaDivZeroTrap) 
 				{
-					point.TimeTReading = 0.0001;	// Avoid divide by zero
+					point.TimeTReading = Reduction.GammaDivZeroCorrect;	// Avoid divide by zero
 				}
 				if (m_sampleResult.ColorCorrection == ColorCorrectionMode.Manual)
 				{
