@@ -13,7 +13,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		#region Declarations
 
 		// DIN dilution series handling
-		protected double[] m_precisionTable	 = new double[14];
+		protected double[] m_precisionTable	 = new double[TableSize];
 		protected int m_initConcIndex = 0;
 		protected static readonly string[] HandleTable = 
 			new string[] { "80", "50", "33.33", "25", "16.67", "12.5", "8.33", "6.25", "4.17", "3.13", "2.08", "1.56", "1.04", "0.78" };

@@ -101,7 +101,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			xAxisMin = xAxisMax = 0.00;
 
 			// calculate axis min and axis max based on time1,time2,time3 sample concentrations
-			for (int i = 0; i < 3; i++) 
+			for (int i = 0; i < (int)Reduction.TimePeriod.Count; i++) 
 			{
 				if (m_timeEnableSet[i]) 
 				{
@@ -162,7 +162,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			yAxisMin = yAxisMax = 0.00;
 
 			// calculate axis min and axis max based on time1,time2,time3 sample percent effect
-			for (int i = 0; i < 3; i++) 
+			for (int i = 0; i < (int)Reduction.TimePeriod.Count; i++) 
 			{
 				if (m_timeEnableSet[i]) 
 				{

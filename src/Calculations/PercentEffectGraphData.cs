@@ -61,7 +61,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 						maxVal = 1.0;
 					}
 					else if (regression.EcConcentration > maxVal &&
-						regression.EcConcentration < (maxVal * 2.0))
+						regression.EcConcentration < (maxVal * CalcEcMultiplier))
 					{
 						maxVal = regression.EcConcentration;
 					}
@@ -162,7 +162,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		/// </summary>
 		protected override bool PlotPoint(DataPoint point)
 		{
-			Regression regression = m_regressionSet[0];
+			Regression regression = m_regressionSet[(int)Reduction.TimePeriod.Time1];
 
 			return (point.Gamma <= regression.Reduction.GammaUpperLimit);
 		}

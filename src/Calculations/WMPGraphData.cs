@@ -15,7 +15,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		protected override bool PlotPoint(DataPoint point)
 		{
 			// Only points with a percent effect from 0 to 100 inclusive are charted.
-			return (point.PercentEffect >= 0) && (point.PercentEffect <= 100);
+			return (point.PercentEffect >= 0) && (point.PercentEffect <= PercentEffectMax);
 		}
 	}
 }
