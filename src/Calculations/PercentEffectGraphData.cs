@@ -106,15 +106,15 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 
 				if (maxVal < XMaxLim1)
 				{
-					xAxisMax = XMaxMultiplier1 * Math.Pow(ScaleXFactor, (double)count);
+					xAxisMax = XMaxMultiplier1 * Math.Pow(ScaleXFactor, count);
 				}
 				else if (maxVal < XMaxLim2)
 				{
-					xAxisMax = XMaxMultiplier2 * Math.Pow(ScaleXFactor, (double)count);
+					xAxisMax = XMaxMultiplier2 * Math.Pow(ScaleXFactor, count);
 				}
 				else
 				{
-					xAxisMax = Math.Pow(ScaleXFactor, (double)(count + 1));
+					xAxisMax = Math.Pow(ScaleXFactor, count + 1);
 				}
 			}
 		}

@@ -194,8 +194,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 					return false;
 				}
 
-				meanRatio = sumRatios/(double)validPoints;
-				meanTime0 = sumTime0/(double)validPoints;
+				meanRatio = sumRatios/validPoints;
+				meanTime0 = sumTime0/validPoints;
 
 				if(validPoints == 1)
 				{
