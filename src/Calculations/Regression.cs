@@ -387,7 +387,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			double logConc = 0.0, logGamma = 0.0;
 			double meanLogConc = 0.0, meanLogGamma = 0.0;
 			double squareDiffConc = 0.0, squareDiffGamma = 0.0;
-			double tempVal = 0.0, stdErrEstimate = 0.0;
+			double sumSquareDiffConc = 0.0, stdErrEstimate = 0.0;
 
 			//  Make Calculations
 			for(int i = lowPointIndex; i <= highPointIndex; i++)
@@ -419,32 +419,32 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 			if(squareDiffGamma < 0) { return; }
 			
 			// Corrected sum of squares, Σx² − (Σx)²/n. This equals (n−1) times squareDiffConc.
-			tempVal = accumLogConcSquare - System.Math.Pow((meanLogConc * numPoints), 2) / numPoints;
-			double tempVal2 = accumLogGammaSquare - System.Math.Pow((meanLogGamma * numPoints), 2) / numPoints;
+			sumSquareDiffConc = accumLogConcSquare - System.Math.Pow((meanLogConc * numPoints), 2) / numPoints;
+			double sumSquareDiffGamma = accumLogGammaSquare - System.Math.Pow((meanLogGamma * numPoints), 2) / numPoints;
 			
 			// No obvious correlation between gamma and concentration so exit
-			if(tempVal <= 0 || tempVal2 <= 0) { return; }
+			if(sumSquareDiffConc <= 0 || sumSquareDiffGamma <= 0) { return; }
 			double sumCrossProducts = accumLogConcAccumLogGamma - (meanLogConc * meanLogGamma * numPoints);
 			// coeffOfDetermination = r^2
-			coeffOfDetermination = System.Math.Pow(sumCrossProducts / System.Math.Sqrt(tempVal * tempVal2), 2);
+			coeffOfDetermination = System.Math.Pow(sumCrossProducts / System.Math.Sqrt(sumSquareDiffConc * sumSquareDiffGamma), 2);
 			
 			if(IsReverseRegression)
 			{
 				// Reverse mode uses the gamma-on-concentration residuals, and forward mode uses
 				// the concentration-on-gamma residuals. The divisor n−2 is the degrees of freedom
 				// left after fitting a line.
-				residualVariance = (tempVal2 - ((System.Math.Pow(sumCrossProducts, 2) / tempVal))) / (numPoints - 2);
+				residualVariance = (sumSquareDiffGamma - ((System.Math.Pow(sumCrossProducts, 2) / sumSquareDiffConc))) / (numPoints - 2);
 			}
 			else
 			{
-				residualVariance = (tempVal - ((System.Math.Pow(sumCrossProducts, 2) / tempVal2))) / (numPoints - 2);
+				residualVariance = (sumSquareDiffConc - ((System.Math.Pow(sumCrossProducts, 2) / sumSquareDiffGamma))) / (numPoints - 2);
 			}
 			// Floors a zero or negative residual variance, which happens with a perfect fit or
 			// rounding, so the standard error stays real and nonzero.
 			if(residualVariance <= 0) { residualVariance = Regression.ResidualVarianceLowValue; }
 			
-			logConcSlope = sumCrossProducts / tempVal2;
-			logGammaSlope = sumCrossProducts / tempVal;
+			logConcSlope = sumCrossProducts / sumSquareDiffGamma;
+			logGammaSlope = sumCrossProducts / sumSquareDiffConc;
 			logConcIntercept = meanLogConc - (logConcSlope * meanLogGamma);
 			logGammaIntercept = meanLogGamma - (logGammaSlope * meanLogConc);
 			
@@ -463,7 +463,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 											 (System.Math.Log10(m_ecGamma) - logGammaIntercept) / logGammaSlope,
 											 residualVariance, 
 											 meanLogConc, 
-											 tempVal);
+											 sumSquareDiffConc);
 			}
 			else
 			{				
@@ -472,7 +472,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 											 m_ecGamma,
 											 residualVariance, 
 											 meanLogGamma, 
-											 tempVal2);
+											 sumSquareDiffGamma);
 			}
 			stdErrEstConfFactor = System.Math.Pow(10, TData[tDataIndex - ConfFactorTDataAdj] * stdErrEstimate);
 			if(stdErrEstConfFactor > Regression.MaxConfFactor) 
@@ -488,9 +488,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 				m_concIntercept = logConcIntercept;
 				m_coeffOfDetermination = coeffOfDetermination;
 				m_meanLogGamma = meanLogGamma;
-				m_squareDiffGamma = tempVal2;
+				m_squareDiffGamma = sumSquareDiffGamma;
 				m_meanLogConc = meanLogConc;
-				m_squareDiffConc = tempVal;
+				m_squareDiffConc = sumSquareDiffConc;
 				m_numPoints = numPoints;
 				m_residualVariance = residualVariance;  
 				m_lowPointIndex = lowPointIndex;
