@@ -116,8 +116,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 		public override void Validate()
 		{
 			base.Validate();
-			int wmpMaxWells = IncubatorMap.MaxRows;
-			if(m_samples * m_replicates > wmpMaxWells * IncubatorMap.MaxCols) {
+			if(m_samples * m_replicates > IncubatorMap.MaxRows * IncubatorMap.MaxCols) {
 				throw new TestProtocolException(TestProtocolException.Code.MaxSampleRepLengthExceeded);
 			}
 		}
