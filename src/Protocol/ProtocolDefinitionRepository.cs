@@ -337,10 +337,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 
             if (protocol is MutatoxTestProtocol)
             {
-                MutatoxTestProtocol mdf = (MutatoxTestProtocol)protocol;
+                MutatoxTestProtocol mutatox = (MutatoxTestProtocol)protocol;
                 // If this second call fails, the main protocol row has already been added and is
                 // not removed.
-                StoreMutatoxTestProtocolParameters(mdf);
+                StoreMutatoxTestProtocolParameters(mutatox);
             }
 
             return newID;
