@@ -157,7 +157,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 						// each sample takes concs[0].
 						m_map[row, col].Concentration = concs[m_map[row, col].DataIndex - 1];
 						sequence.Add(m_map[row, col]);
-						if(reps == 2)
+						if(reps == Duplicate)
 						{
 							m_map[row + 1, col].Type = IncubatorSlot.SlotType.Sample;
 							m_map[row + 1, col].DataIndex = sampleDataIndex++;
@@ -172,7 +172,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 						m_map[row, col].Type = IncubatorSlot.SlotType.Control;
 						m_map[row, col].DataIndex = controlDataIndex++;
 						sequence.Add(m_map[row, col]);
-						if(reps == 2)
+						if(reps == Duplicate)
 						{
 							m_map[row + 1, col].Type = IncubatorSlot.SlotType.Control;
 							m_map[row + 1, col].DataIndex = controlDataIndex++;
@@ -197,7 +197,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 				}
 				// With duplicates the replicate row was filled too, so both it and the next
 				// reserved row are skipped by the following reserved pass.
-				if(reps == 2)  // Time 0 User Defined read 2 and skip a row
+				if(reps == Duplicate)  // Time 0 User Defined read 2 and skip a row
 					row += SkipRow;
 				else
 					row++;
@@ -419,7 +419,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 				{	col = 0;
 
 					if(timeZero)
-						row += 2;
+						row += SkipRow;
 					else
 						row++;
 
