@@ -313,7 +313,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 			//
 			// setup row and col counter for first row
 			//
-			row = 2;
+			row = (int)RowPosition.C;
 			col = 0;
 			// make sure col does not exceed max)
 			for(; col < MaxColCount; col++)
@@ -336,7 +336,7 @@ namespace GARDETRA.MicrotoxOmni.Core.TestWell
 			//
 			// setup row and col counter for second row
 			//
-			row = 4;
+			row = (int)RowPosition.E;
 			col = 0;
 			for(; col < MaxColCount; col++)
 			{	// even: dilution wells
