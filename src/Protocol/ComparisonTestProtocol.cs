@@ -125,12 +125,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Protocol
 		/// </summary>
 		public override int ReplicatesMax
 		{
-			get { return 5; }
+			get { return SigReplicates; }
 		}
 
 		public override int ControlReplicatesMax
 		{
-			get { return 5; }
+			get { return SigControlReps; }
 		}
 
 		#endregion
