@@ -52,12 +52,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             // Read numbers are 1-based and follow the collection order.
             int readNumber = 1;
 			DataRow row;
-			foreach (Reading dp in readings)
+			foreach (Reading reading in readings)
 			{
 				row = table.NewRow();
 				row[(int)ColumnNames.ReadNumber] = readNumber;
 				// The int cast drops any fractional part, so 1234.9 shows as 1234.
-				row[(int)ColumnNames.Result] = ((int)dp.LightReading).ToString();
+				row[(int)ColumnNames.Result] = ((int)reading.LightReading).ToString();
 				
 				table.Rows.Add(row);
                 readNumber++;

@@ -69,7 +69,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             // timestamp.
             int currentRead = 1;
 			DataRow row;
-			foreach (Reading dp in readings)
+			foreach (Reading reading in readings)
 			{
 				row = table.NewRow();
 				// The timestamp is currentRead * 60 / readsPerMinute seconds, using integer
@@ -88,7 +88,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
                 // Right-Justify the minutes and seconds within a Timestamp "Look" of "00:00"
 				row[(int)ColumnNames.TimeStamp] = minutes.ToString("00") + ":" + seconds.ToString("00");
 				// The int cast drops any fractional part of the light reading.
-				row[(int)ColumnNames.Result] = ((int)dp.LightReading).ToString();
+				row[(int)ColumnNames.Result] = ((int)reading.LightReading).ToString();
 
 				table.Rows.Add(row);
                 currentRead++;

@@ -51,13 +51,13 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				int testTime = m_result.Protocol.GetTestTime ( i );
 				// The period comes from matching the test time against the protocol's three times,
 				// not from the loop index.
-				Reduction.TimePeriod timeIndex = GetTimePeriod ( testTime );
+				Reduction.TimePeriod timePeriod = GetTimePeriod ( testTime );
 
 				switch ( m_result.Protocol.ProtocolType )
 				{
 					case ProtocolEnum.Basic:
 					{
-						m_reductions [ i ] = new TimeZeroReduction ( timeIndex, m_result );
+						m_reductions [ i ] = new TimeZeroReduction ( timePeriod, m_result );
 						m_regressions [ i ] = new Regression ( m_reductions [ i ] );
 						m_gridFormats [ i ] = new TimeZeroGridFormat ( m_result, testTime );
 						m_graphFormats [ i ] = new GraphFormat ( m_result, testTime );
@@ -66,7 +66,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.SolidPhase:
 					{
-						m_reductions [ i ] = new TimeTReduction ( timeIndex, m_result );
+						m_reductions [ i ] = new TimeTReduction ( timePeriod, m_result );
 						m_regressions [ i ] = new Regression ( m_reductions [ i ] );
 						m_gridFormats [ i ] = new TimeTGridFormat ( m_result, testTime );
 						m_graphFormats [ i ] = new GraphFormat ( m_result, testTime );
@@ -75,7 +75,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.HundredPercent:
 					{
-						m_reductions [ i ] = new WETReduction ( timeIndex, m_result );
+						m_reductions [ i ] = new WETReduction ( timePeriod, m_result );
 						m_regressions [ i ] = new WETRegression ( m_reductions [ i ] );
 						m_gridFormats [ i ] = new TimeTGridFormat ( m_result, testTime );
 						m_graphFormats [ i ] = new GraphFormat ( m_result, testTime );
@@ -84,7 +84,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.Comparison:
 					{
-						m_reductions [ i ] = new ComparisonReduction ( timeIndex, m_result );
+						m_reductions [ i ] = new ComparisonReduction ( timePeriod, m_result );
 						m_regressions [ i ] = new ComparisonRegression ( m_reductions [ i ] );
 						m_gridFormats [ i ] = new ComparisonGridFormat ( m_result, testTime );
 						m_graphFormats [ i ] = new ComparisonGraphFormat ( m_result, testTime );
@@ -93,7 +93,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.Confirmation:
 					{
-						m_reductions [ i ] = new ConfirmationReduction ( timeIndex, m_result );
+						m_reductions [ i ] = new ConfirmationReduction ( timePeriod, m_result );
 						m_regressions [ i ] = new ComparisonRegression ( m_reductions [ i ] );
 						m_gridFormats [ i ] = new ComparisonGridFormat ( m_result, testTime );
 						m_graphFormats [ i ] = new ComparisonGraphFormat ( m_result, testTime );
@@ -106,11 +106,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 						// time-T screening reduction.
 						if(m_result.Protocol.ZeroTimeReading)
 						{
-							m_reductions[i] = new TimeZeroReduction( timeIndex, m_result );
+							m_reductions[i] = new TimeZeroReduction( timePeriod, m_result );
 						}
 						else
 						{
-							m_reductions[i] = new ScreeningTimeTReduction( timeIndex, m_result );
+							m_reductions[i] = new ScreeningTimeTReduction( timePeriod, m_result );
 						}
 						m_gridFormats[i] = new ScreeningGridFormat( m_result, testTime );
 						// Screening, WMP and Mutatox use a null regression, but it still has to
@@ -123,7 +123,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.DIN:
 					{
-						m_reductions [ i ] = new DINReduction ( timeIndex, m_result );
+						m_reductions [ i ] = new DINReduction ( timePeriod, m_result );
 						m_regressions [ i ] = new DINRegression ( m_reductions [ i ] );
 						m_gridFormats[i] = new DINGridFormat(m_result, testTime);
 						m_graphFormats [ i ] = new GraphFormat ( m_result, testTime );
@@ -133,7 +133,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.WMP:
 					{
-                        m_reductions[i] = new TimeZeroReduction(timeIndex, m_result);
+                        m_reductions[i] = new TimeZeroReduction(timePeriod, m_result);
                         m_gridFormats[i] = new WMPGridFormat(m_result, testTime);
 					    m_regressions[i] = new NullRegression(m_reductions[i]);
 					    m_graphFormats[i] = new WMPGraphFormat(m_result, testTime);
@@ -142,7 +142,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 					}
 					case ProtocolEnum.Mutatox:
 					{
-						m_reductions[i] = new MutatoxReduction( timeIndex, m_result );
+						m_reductions[i] = new MutatoxReduction( timePeriod, m_result );
 						m_regressions[i] = new NullRegression( m_reductions[i] );
 						m_gridFormats[i] = new MutatoxGridFormat( m_result, testTime );
 						m_graphFormats[i] = new MutatoxGraphFormat( m_result, testTime );

@@ -270,8 +270,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
         protected virtual string GetECConcentration()
         {
-            string esimation = Resources.OmniResources.LoadString("StatFormat.ECConcentration");
-            string result = GetECICString() + MicrotoxOmniSettings.Instance().Calculations.DefaultECValue.ToString() + " " + esimation + Colon +
+            string concentration = Resources.OmniResources.LoadString("StatFormat.ECConcentration");
+            string result = GetECICString() + MicrotoxOmniSettings.Instance().Calculations.DefaultECValue.ToString() + " " + concentration + Colon +
                         FormatUtility.FormatSignificantDigits(m_regression.EcConcentration, 4) + m_result.Protocol.ConcentrationUnits + CRLF;
             return result;
         }
@@ -399,8 +399,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
         protected virtual string GetCoeffDetermination()
         {
-            string trend = Resources.OmniResources.LoadString("StatFormat.CoeffDetermination");
-            string result = trend + Colon +
+            string coeffDetermination = Resources.OmniResources.LoadString("StatFormat.CoeffDetermination");
+            string result = coeffDetermination + Colon +
                     FormatUtility.FormatSignificantDigits(m_regression.CoeffOfDetermination, 4) + CRLF;
             return result;
         }
