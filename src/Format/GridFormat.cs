@@ -172,7 +172,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format {
 			ReadingCollection sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
 			// Control rows come first in the grid, so the number of controls is subtracted. For
 			// example, with 3 controls, row 5 maps to sample index 2.
-			Reading sampleReading = (Reading)sampleReadings[row - controlReadings.Count];
+			Reading sampleReading = sampleReadings[row - controlReadings.Count];
 			if (sampleReading != null) {
 				// Ignoring a reading only sets a flag. The reading stays in the collection so that
 				// RestoreRow can bring it back.
@@ -188,7 +188,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format {
             ReadingCollection controlReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Control);
 			ReadingCollection sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
 			// Uses the same mapping as DeleteRow: the row minus the number of controls.
-			Reading sampleReading = (Reading)sampleReadings[row - controlReadings.Count];
+			Reading sampleReading = sampleReadings[row - controlReadings.Count];
 			if (sampleReading != null) {
 				sampleReading.Ignore = false;
 			}

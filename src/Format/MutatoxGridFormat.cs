@@ -384,7 +384,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             get
             {
                 // There isn't an optional Number of solvent controls, the only min/max value is a minimum.
-                return ((int)(m_mutatoxProtocol.SolventControls) > m_mutatoxProtocol.SolventControlsMin);
+                return (m_mutatoxProtocol.SolventControls > m_mutatoxProtocol.SolventControlsMin);
             }
         }
        

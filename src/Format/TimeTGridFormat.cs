@@ -126,7 +126,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			// 3 is sample reading 0.
 			if (controlReadings.Count > row)
 			{
-				currentReading = (Reading)controlReadings[row];
+				currentReading = controlReadings[row];
 
 			}
 			else if (sampleReadings.Count > (row - controlReadings.Count))

@@ -143,7 +143,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			// with 3 controls, row 4 is sample reading 1. A row past the last sample gives null.
 			if (controlReadings.Count > row)
 			{
-				currentReading = (Reading)controlReadings[row];
+				currentReading = controlReadings[row];
 
 			}
 			else if (sampleReadings.Count > (row - controlReadings.Count))
