@@ -99,8 +99,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			{
 				return null;
 			}
-			Reading reading = sampleReadings[row];
-			return reading;
+			return sampleReadings[row];
 		}
 
 		/// <summary>

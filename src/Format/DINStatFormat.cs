@@ -102,12 +102,11 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 		{
 			// A heading of the G label, DinI, test time, "/" and I0, then one line per control of
 			// the group starting at startIndex, then FK = factor to 4 decimal places.
-			string output = OmniResources.LoadString(gResId) + OmniResources.LoadString("GridFormat.DinI")
+			return OmniResources.LoadString(gResId) + OmniResources.LoadString("GridFormat.DinI")
 				+ this.m_testTime + "/" + OmniResources.LoadString("GridFormat.I0") + ": \r\n"
 				+ GetControlStats(controls, startIndex, startIndex + replicates)
 				+ OmniResources.LoadString("StatFormat.FK") + Equal
                 + FormatUtility.FormatDecimalPlaces(gCorrectionFactor, NumDecPlaces);
-			return output;
 		}
 	}
 }

@@ -21,9 +21,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
         public static string FormatDecimalPlaces(double data, int decimalPlaces)
         {
             string formatString = "F" + decimalPlaces.ToString();
-            string result = data.ToString(formatString);
-
-            return result;
+            return data.ToString(formatString);
         }
 
         /// <summary>

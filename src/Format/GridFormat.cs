@@ -241,11 +241,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Format {
 		protected virtual string GetDataGridKey() {
 			string legendUsed = OmniResources.LoadString("GridFormat.UsedInCalculation");
 			string legendInvalid = OmniResources.LoadString("GridFormat.InvalidData");
-			string footer =
-				"\r\n---------------\r\n" +
+			return "\r\n---------------\r\n" +
 				legendUsed + "\r\n" +
 				legendInvalid;
-			return footer;
 		}
 		/// <summary>
 		/// Get the 'IC' or 'EC' string depending on user settings.

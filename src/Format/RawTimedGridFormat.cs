@@ -62,7 +62,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             {
                 KineticTestProtocol protocol = (KineticTestProtocol)m_result.Protocol;
                 readsPerMinute = protocol.ReadsPerMinute;
-                int testTime = protocol.MinutesPerTest;
             }
 
             // The 1-based read number is both the displayed number and the multiplier for the

@@ -271,9 +271,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
         protected virtual string GetECConcentration()
         {
             string concentration = Resources.OmniResources.LoadString("StatFormat.ECConcentration");
-            string result = GetECICString() + MicrotoxOmniSettings.Instance().Calculations.DefaultECValue.ToString() + " " + concentration + Colon +
+            return GetECICString() + MicrotoxOmniSettings.Instance().Calculations.DefaultECValue.ToString() + " " + concentration + Colon +
                         FormatUtility.FormatSignificantDigits(m_regression.EcConcentration, 4) + m_result.Protocol.ConcentrationUnits + CRLF;
-            return result;
         }
 
         protected virtual string GetConfidenceRange()
@@ -384,25 +383,22 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             {
                 cfText = Resources.OmniResources.LoadString("StatFormat.CorrectionFactor");
             }
-            string result = cfText + Colon +
+            return cfText + Colon +
                     FormatUtility.FormatSignificantDigits(m_reduction.MeanCorrectionFactor, 4) + CRLF;
-            return result;
         }
 
         protected virtual string GetGammaSlope()
         {
             string gamma = Resources.OmniResources.LoadString("StatFormat.GammaSlope");
-            string result = gamma + Colon +
+            return gamma + Colon +
                     FormatUtility.FormatSignificantDigits(m_regression.GammaSlope, 4) + CRLF;
-            return result;
         }
 
         protected virtual string GetCoeffDetermination()
         {
             string coeffDetermination = Resources.OmniResources.LoadString("StatFormat.CoeffDetermination");
-            string result = coeffDetermination + Colon +
+            return coeffDetermination + Colon +
                     FormatUtility.FormatSignificantDigits(m_regression.CoeffOfDetermination, 4) + CRLF;
-            return result;
         }
 	} // end class StatFormat
 

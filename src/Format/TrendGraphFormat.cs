@@ -59,7 +59,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
 		private DataTable GetGraphData ()
 		{
-			int numDataPoints = 0;
 			DataTable table = new DataTable ( m_testTime.ToString () );
             SetColumnHeadings(table);
 
@@ -91,7 +90,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
 	            // An empty label means no rule was flagged; AddDataPointLabel skips it.
 	            dataRow[2] = dataPoint.SpcLabel;
-	            numDataPoints++;
 
 	            table.Rows.Add(dataRow);
 			}	
@@ -238,11 +236,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
 		protected void SetColumnHeadings(DataTable table)
 		{
-			string rString = "";
-
 			// First column
-			rString = OmniResources.LoadString("TrendMonitoring.DateTime");
-			table.Columns.Add(rString);
+			table.Columns.Add(OmniResources.LoadString("TrendMonitoring.DateTime"));
 
 			// Second column
 			table.Columns.Add(FormatTrendMonitorField(m_filterValueType, m_ecxxValue));

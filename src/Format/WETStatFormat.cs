@@ -27,16 +27,12 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
         public virtual string GetWETStats()
         {
-            string stats;
-
             // Both values are shown to four significant digits, and each line ends in CRLF so more
             // text can be appended after them.
-            stats = OmniResources.LoadString("StatFormat.CorrelationCoefficient") + Colon +
+            return OmniResources.LoadString("StatFormat.CorrelationCoefficient") + Colon +
                 FormatUtility.FormatSignificantDigits(m_regression.CorrelationCoefficient, 4) + CRLF +
                 OmniResources.LoadString("StatFormat.ResidualVariance") + Colon +
                 FormatUtility.FormatSignificantDigits(m_regression.ResidualVariance, 4) + CRLF;
-
-            return stats;
         }
     }
 }
