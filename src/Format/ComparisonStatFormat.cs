@@ -37,19 +37,19 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             string result = OmniResources.LoadString( "StatFormat.SigLevels" ) + ": \r\n\r\n";
 
             result = result + OmniResources.LoadString("StatFormat.PercentDifference") + CRLF +
-                    FormatUtility.FormatSignificantDigits( this.m_reduction.PercentDifference, 4 ) +
-                    " (" + FormatUtility.FormatSignificantDigits( this.m_regression.SigLevelLow, 4 ) +
+                    FormatUtility.FormatSignificantDigits( this.m_reduction.PercentDifference, SigFigures ) +
+                    " (" + FormatUtility.FormatSignificantDigits( this.m_regression.SigLevelLow, SigFigures ) +
                     " " + OmniResources.LoadString("StatFormat.RangeTo") + " " +
-                     FormatUtility.FormatSignificantDigits( this.m_regression.SigLevelHigh, 4 ) + ")\r\n\r\n";
+                     FormatUtility.FormatSignificantDigits( this.m_regression.SigLevelHigh, SigFigures ) + ")\r\n\r\n";
  
             result = result + OmniResources.LoadString("StatFormat.MeanControlI0") +
-                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTime0Control, 4 ) + CRLF;
+                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTime0Control, SigFigures ) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanControlIt") + 
-                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTimeTControl, 4 ) + CRLF;
+                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTimeTControl, SigFigures ) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanSampleI0") +
-                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTime0Sample, 4 ) + CRLF;
+                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTime0Sample, SigFigures ) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanSampleIt") +
-                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTimeTSample, 4 ) + "\r\n\r\n";
+                FormatUtility.FormatSignificantDigits( this.m_reduction.MeanTimeTSample, SigFigures ) + "\r\n\r\n";
 
             // The correction factor ends the summary, with no blank line after it.
             result = result + this.GetCorrectionFactor();

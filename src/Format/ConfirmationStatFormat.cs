@@ -39,15 +39,15 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
         protected override string GetStatsNoException()
         {
             string result = OmniResources.LoadString("StatFormat.MeanControlI0") +
-                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTime0Control, 4) + CRLF;
+                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTime0Control, SigFigures) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanControlIt") +
-                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTimeTControl, 4) + CRLF;
+                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTimeTControl, SigFigures) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanSampleI0") +
-                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTime0Sample, 4) + CRLF;
+                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTime0Sample, SigFigures) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanSampleIt") + 
-                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTimeTSample, 4) + CRLF;
+                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanTimeTSample, SigFigures) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.MeanPercentEffect") +
-                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanPercentEffect, 4) + CRLF;
+                    FormatUtility.FormatSignificantDigits(this.m_reduction.MeanPercentEffect, SigFigures) + CRLF;
             result = result + OmniResources.LoadString("StatFormat.PercentCorrectionFactor") +
                     FormatUtility.FormatSignificantDigits(this.m_reduction.PercentCorrectionFactor, PercentCFSigFigures) + "\r\n\r\n";
 

@@ -53,7 +53,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				{
 					row[(int)ColumnNames.MeanHTimeT] = "D";
 				}
-				else if (dataPoint.DataIndex % m_reduction.Protocol.Replicates == 0)
+				else if (dataPoint.DataIndex % m_reduction.Protocol.Replicates == LeadReplicate)
 				{
 					row[(int)ColumnNames.MeanHTimeT] = FormatDIN(dataPoint.AvgReplicateEffect)
 						+ OmniResources.LoadString("GridFormat.PlusMinus") + FormatDIN(dataPoint.AvgReplicateEffectRange);
@@ -109,7 +109,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 		public override bool CanDeleteRow(int row)
 		{
 			//If this isn't the lead replicate then no.
-			if (row % m_reduction.Protocol.Replicates != 0)
+			if (row % m_reduction.Protocol.Replicates != LeadReplicate)
 				return false;
 
 			ReadingCollection sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);
@@ -123,7 +123,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 		public override bool CanRestoreRow(int row)
 		{
 			//If this isn't the lead replicate then no.
-			if (row % m_reduction.Protocol.Replicates != 0)
+			if (row % m_reduction.Protocol.Replicates != LeadReplicate)
 				return false;
 
 			ReadingCollection sampleReadings = m_result.GetReadingCollection(m_testTime, ReadingTypes.Sample);

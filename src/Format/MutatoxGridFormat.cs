@@ -57,9 +57,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
         {
             get
             {
-                // -1 means this grid has no ABSx column; IsColumnColorCorrection is also fixed to
-                // false.
-                return -1;
+                // IllegalColumn means this grid has no ABSx column; IsColumnColorCorrection is also
+                // fixed to false.
+                return IllegalColumn;
             }
         }
 

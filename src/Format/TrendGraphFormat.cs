@@ -68,28 +68,28 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 				DataRow dataRow = table.NewRow ();
 
 	            // Date and short time are joined with no separator.
-	            dataRow[0] = dataPoint.TestTime.ToShortDateString() + dataPoint.TestTime.ToShortTimeString();
+	            dataRow[(int) ColumnNames.TimeStamp] = dataPoint.TestTime.ToShortDateString() + dataPoint.TestTime.ToShortTimeString();
                 switch (m_filterValueType)
 				{
 					case TrendSite.MonitorField.Ecxx:
 	                    // Values are stored as text to four significant digits, and RenderChart
 	                    // parses them back to double, so the plotted value is the rounded one.
-	                    dataRow[1] = FormatUtility.FormatSignificantDigits(dataPoint.Ecxx, 4);
+	                    dataRow[(int) ColumnNames.Result] = FormatUtility.FormatSignificantDigits(dataPoint.Ecxx, 4);
 						break;
 					case TrendSite.MonitorField.Toxicity:
-	                    dataRow[1] = FormatUtility.FormatSignificantDigits(dataPoint.ToxicityConcentration, 4);
+	                    dataRow[(int) ColumnNames.Result] = FormatUtility.FormatSignificantDigits(dataPoint.ToxicityConcentration, 4);
 						break;
 					case TrendSite.MonitorField.GLValue:
-	                    dataRow[1] = FormatUtility.FormatSignificantDigits(dataPoint.GL, 4);
+	                    dataRow[(int) ColumnNames.Result] = FormatUtility.FormatSignificantDigits(dataPoint.GL, 4);
 						break;
 					case TrendSite.MonitorField.AvgPercentEffect:
-	                    dataRow[1] = FormatUtility.FormatSignificantDigits(dataPoint.MeanPercentEffect, 4);
+	                    dataRow[(int) ColumnNames.Result] = FormatUtility.FormatSignificantDigits(dataPoint.MeanPercentEffect, 4);
 						break;
 
 				}
 
 	            // An empty label means no rule was flagged; AddDataPointLabel skips it.
-	            dataRow[2] = dataPoint.SpcLabel;
+	            dataRow[(int) ColumnNames.SPCLabel] = dataPoint.SpcLabel;
 
 	            table.Rows.Add(dataRow);
 			}	
@@ -174,7 +174,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 			if ( m_trendFilter.ControlLimitSetting != TrendGraphFilter.ControlLimit.SwitchOff )
 			{
 				// Fewer than 20 limit points only raises a warning; the limits are drawn anyway.
-				if ( m_trendFilter.NumLimitPoints < 20 )
+				if ( m_trendFilter.NumLimitPoints < TrendGraphFilter.MinControlLimitPoints )
 				{
 					MessageBox.Show ( OmniResources.LoadString ( "TrendMonitoring.ControlLimitWarning" ), OmniResources.LoadString ( "Message.DialogCaption" ) );
 				}
