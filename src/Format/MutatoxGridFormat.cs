@@ -57,9 +57,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
         {
             get
             {
-                // -1 means this grid has no ABSx column; IsColumnColorCorrection is also fixed to
-                // false.
-                return -1;
+                // IllegalColumn means this grid has no ABSx column; IsColumnColorCorrection is also
+                // fixed to false.
+                return IllegalColumn;
             }
         }
 
@@ -384,7 +384,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             get
             {
                 // There isn't an optional Number of solvent controls, the only min/max value is a minimum.
-                return ((int)(m_mutatoxProtocol.SolventControls) > m_mutatoxProtocol.SolventControlsMin);
+                return (m_mutatoxProtocol.SolventControls > m_mutatoxProtocol.SolventControlsMin);
             }
         }
        

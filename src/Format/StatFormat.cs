@@ -270,10 +270,9 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
 
         protected virtual string GetECConcentration()
         {
-            string esimation = Resources.OmniResources.LoadString("StatFormat.ECConcentration");
-            string result = GetECICString() + MicrotoxOmniSettings.Instance().Calculations.DefaultECValue.ToString() + " " + esimation + Colon +
+            string concentration = Resources.OmniResources.LoadString("StatFormat.ECConcentration");
+            return GetECICString() + MicrotoxOmniSettings.Instance().Calculations.DefaultECValue.ToString() + " " + concentration + Colon +
                         FormatUtility.FormatSignificantDigits(m_regression.EcConcentration, 4) + m_result.Protocol.ConcentrationUnits + CRLF;
-            return result;
         }
 
         protected virtual string GetConfidenceRange()
@@ -384,25 +383,22 @@ namespace GARDETRA.MicrotoxOmni.Core.Format
             {
                 cfText = Resources.OmniResources.LoadString("StatFormat.CorrectionFactor");
             }
-            string result = cfText + Colon +
+            return cfText + Colon +
                     FormatUtility.FormatSignificantDigits(m_reduction.MeanCorrectionFactor, 4) + CRLF;
-            return result;
         }
 
         protected virtual string GetGammaSlope()
         {
             string gamma = Resources.OmniResources.LoadString("StatFormat.GammaSlope");
-            string result = gamma + Colon +
+            return gamma + Colon +
                     FormatUtility.FormatSignificantDigits(m_regression.GammaSlope, 4) + CRLF;
-            return result;
         }
 
         protected virtual string GetCoeffDetermination()
         {
-            string trend = Resources.OmniResources.LoadString("StatFormat.CoeffDetermination");
-            string result = trend + Colon +
+            string coeffDetermination = Resources.OmniResources.LoadString("StatFormat.CoeffDetermination");
+            return coeffDetermination + Colon +
                     FormatUtility.FormatSignificantDigits(m_regression.CoeffOfDetermination, 4) + CRLF;
-            return result;
         }
 	} // end class StatFormat
 
