@@ -187,7 +187,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
                     {
                         // SPC Rule One
                         if (trendPoint.MonitorValue > trendPoint.Upper || trendPoint.MonitorValue < trendPoint.Lower)
-                            trendPoint.SpcLabel = "1";
+                            trendPoint.SpcLabel = TrendDataPoint.Spc1;
                     }
                     if (ApplySpcRule2)
                     {
@@ -200,7 +200,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
                             ind2 = !ind2;
                         }
                         if (nd2temp >= Spc2Limit)
-                            trendPoint.SpcLabel = "2";
+                            trendPoint.SpcLabel = TrendDataPoint.Spc2;
                     }
                     if (ApplySpcRule3)
                     {
@@ -214,10 +214,10 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
                             ind3 = !ind3;
                         }
                         if (nd3temp >= Spc3Limit)
-                            trendPoint.SpcLabel = "3";
+                            trendPoint.SpcLabel = TrendDataPoint.Spc3;
                     }
                 }
-                if (trendPoint.SpcLabel != "")   // test point for SPC failure
+                if (trendPoint.SpcLabel != TrendDataPoint.SpcBlank)   // test point for SPC failure
                 {                                       // subtract discarded value from sum
                     sumMon = sumMon - trendPoint.MonitorValue + monitorValueOld; // before discarding
                     sigCtl = sigCtl - range + rangeOld;                          // add old values back
