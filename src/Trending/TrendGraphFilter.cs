@@ -24,7 +24,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
         public virtual double MonitorEcxx
         {
             get { return m_monitorEcxx; }
-            set { if (value < 1 || value > 99) throw new System.ArgumentException(); m_monitorEcxx = value; }
+            set { if (value < Regression.EcMin || value > Regression.EcMax) throw new System.ArgumentException(); m_monitorEcxx = value; }
         }
 
         public virtual TrendDataPointCollection TrendDataPoints { get { return m_trendPoints; } }
