@@ -129,7 +129,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
             for (int ndx = 0; ndx < m_trendPoints.Count; ndx++)
             {
                 rangeOld = 0.0; monitorValueOld = 0.0;
-                trendPoint = (TrendDataPoint)m_trendPoints[ndx];
+                trendPoint = m_trendPoints[ndx];
                 sumMon += trendPoint.MonitorValue;
                 if (limitPtCount > NumLimitPoints)
                 {

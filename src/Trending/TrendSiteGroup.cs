@@ -51,7 +51,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
 			get
 			{
 				if (m_trendSites.Count > 0)
-					return ((TrendSite)this[0]).SiteName;
+					return this[0].SiteName;
 				else
 					return "";
 			}
@@ -64,8 +64,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
 				TestProtocol protocol = null;
 				if (m_trendSites.Count > 0)
 				{
-					int id = ((TrendSite)this[0]).TestProtocolID;
-					string instrumentID = ((TrendSite)this[0]).TestProtocolInstrumentID;
+					int id = this[0].TestProtocolID;
+					string instrumentID = this[0].TestProtocolInstrumentID;
 					protocol = ProtocolDefinitionRepository.Instance().GetProtocol(id, instrumentID);
 				}
 				return protocol;
