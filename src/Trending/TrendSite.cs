@@ -46,8 +46,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Trending
 		{
 			get
 			{
-				TestProtocol protocol = ProtocolDefinitionRepository.Instance().GetProtocol(TestProtocolID,TestProtocolInstrumentID);
-				return protocol;
+				return ProtocolDefinitionRepository.Instance().GetProtocol(TestProtocolID,TestProtocolInstrumentID);
 			}
         }
         #endregion
