@@ -36,7 +36,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Results
 		private int m_trendSiteID = 0;
 		private string m_trendSiteInstrumentID = "";
 		private string m_QATestName = "";
-		private string m_regentLotNumber = "";
+		private string m_reagentLotNumber = "";
 		private string	m_userID = "";
 		private string m_protocolTestName = "";
 		private bool m_corruptData = false;
@@ -403,8 +403,8 @@ namespace GARDETRA.MicrotoxOmni.Core.Results
 
 		public string ReagentLotNumber
 		{
-			get {return m_regentLotNumber;}
-			set {m_regentLotNumber = value;}
+			get {return m_reagentLotNumber;}
+			set {m_reagentLotNumber = value;}
 		}
 
 		public string UserID
