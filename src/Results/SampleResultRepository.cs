@@ -581,8 +581,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Results
             if(protocol is Protocol.MutatoxTestProtocol)
             {
                 Protocol.MutatoxTestProtocol mutatox = (Protocol.MutatoxTestProtocol)protocol;
-                int resultID = result.ResultID;
-                StoreMutatoxTestProtocolParameters(resultID, result.InstrumentID, mutatox);
+                StoreMutatoxTestProtocolParameters(result.ResultID, result.InstrumentID, mutatox);
             }
         }
 
