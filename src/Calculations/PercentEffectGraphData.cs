@@ -43,7 +43,7 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 		protected override void ScaleXAxis(out double xAxisMin, out double xAxisMax)
 		{
 			int	count = 0;
-			double	maxVal = 1.0, val = 0;
+			double	maxVal = 1.0;
 			xAxisMin = 0.0;
 			xAxisMax = 0.0;
 

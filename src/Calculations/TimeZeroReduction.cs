@@ -125,7 +125,6 @@ namespace GARDETRA.MicrotoxOmni.Core.Calculations
 				numRatioRange = 0,
 				maxCfTest = 0;
 			int
-				points = 0,
 				ignore = 0,
 				validPoints = 0,
 				xIndex = 0;
